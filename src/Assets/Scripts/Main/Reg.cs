@@ -155,6 +155,7 @@ public class Reg : MonoBehaviour
         if (PreCache) return;
         print("Start Precaching: "+_source);
         PreCache = true; 
+        Native_W = Screen.currentResolution.width; Native_H = Screen.currentResolution.height;
         DecorSpritesCached = Resources.LoadAll<Sprite>("decor");
         WindowUpgradeCached = Resources.Load<WUpgradePopup>("WindowUpgradePopup");
         WIngameCached = Resources.Load<WIngame>("WindowIngame");        
@@ -346,6 +347,17 @@ public class Reg : MonoBehaviour
 		while (_txt.preferredWidth > _txt.rectTransform.rect.width)
             _txt.fontSize--;
 	}
+
+
+    void Update() { // the pointer in the world and the cell under it
+        if (Camera.main == null) return;
+        MousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        MousePoint = new Vector3((float)Math.Floor((MousePos.x - CellsOffX) / CellSize + 0.5f), (float)Math.Floor((CellsOffY - MousePos.y) / CellSize + 0.5f));
+    }
+
+    void OnApplicationFocus(bool _focus) { // the game loses focus: pause
+        if (!_focus && wPause == null) wPause = Instantiate(Resources.Load<WPause>("WindowPause"));
+    }
 
 
 }

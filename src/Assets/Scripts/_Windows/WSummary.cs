@@ -65,7 +65,7 @@ public class WSummary : WBase
 			Picture = GetComponentInChildren<WSummaryPicture>();
 			Picture.Show();
 
-			Reg.SetTunedTextWidth(window.GetComponentsInChildren<Text>()[0]);
+			Reg.SetTunedTextWidth(window.GetComponentsInChildren<Text>(true)[0]);
 
 			// set opacity animation for the window and stars after pic animation completed
 			iTween.ValueTo (gameObject, iTween.Hash (
@@ -108,7 +108,7 @@ public class WSummary : WBase
 
 	void OpenStar(int _star)
 	{
-		if (_star <= 0)
+		if (_star <= 0 || StarsCount - _star >= Stars.Length)
 			return;				// no stars
 
 		GameObject star = Stars [StarsCount - _star].gameObject;

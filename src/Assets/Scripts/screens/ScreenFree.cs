@@ -50,7 +50,7 @@ public class ScreenFree : ScreenBase
             Pages.Add(PlacePage(i));
         }
         base.Start();
-        Shift(Reg.LevelToLoad / PicsOnPage, true);
+        Shift((Reg.LevelToLoad - 1) / PicsOnPage, true);
         Reg.SaveGame();
     }
 

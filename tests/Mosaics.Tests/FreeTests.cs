@@ -1,0 +1,127 @@
+// Free play through the scene as the host builds it, reached from the main screen, driven by typed commands.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Mosaics.Tests.GameFixture;
+
+namespace Mosaics.Tests
+{
+    public class FreeTests
+    {
+        // a saved profile that passed the levels before _levelMax, with free-play counts _free (none: first visit), then Free clicked
+        static void StartInFree(int _levelMax, string _name = "Ann", int[] _free = null)
+        {
+            string dir = NewSaveDir();
+            WriteSave(dir, 0, 1, _name);
+            Start(dir);
+            Run("wait 1");
+            Reg.LevelMax = _levelMax;
+            Reg.FreeLevels = _free;
+            Run("click Free", "wait 1");
+        }
+
+        static string Frame(int _level) { return _level == 1 ? "Frame" : "Frame(Clone) " + (_level - 1); }
+
+        static SpriteButtonFrame FrameOf(int _level) { return _level == 1 ? Find<SpriteButtonFrame>("Frame") : Find<SpriteButtonFrame>("Frame(Clone)", _level - 1); }
+
+        static bool Loaded(string _scene) { return EngineLoop.LoadedScenes.Any(s => s.name == _scene); }
+
+        static string Info { get { return Host.Find("WindowInfo(Clone)").GetComponentInChildren<Text>().text; } }
+
+        static string Page { get { return Find<TextMesh>("Pages").text; } }
+
+        [Fact]
+        public void FirstVisitInformsAndTenPagesTurn()
+        {
+            StartInFree(1);
+            Assert.Equal(Loc.GetString("FREE_INFO"), Info);
+            Assert.Equal(120, Find<ScreenFree>("ScreenFree").GetComponentsInChildren<SpriteButtonFrame>().Length);
+            Assert.Equal("1/10", Page);
+            Assert.False(Shown("Left"));
+            Run("click OK", "wait 1");
+            for (int i = 0; i < 9; i++) Run("click Right");
+            Run("wait 1");
+            Assert.Equal("10/10", Page);
+            Assert.False(Shown("Right"));
+            Assert.Equal(-9 * 13.66f, Host.Find("ScrollGroup").transform.position.x, 2);
+            Run("click Left", "wait 1");
+            Assert.Equal("9/10", Page);
+            Assert.True(Shown("Right") && Shown("Left"));
+            Assert.Equal(0, EngineLoop.ExceptionCount);
+        }
+
+        [Fact]
+        public void LockedLevelSaysSoAndPassedOnePlaysInFreeMode()
+        {
+            StartInFree(4, _free: new int[120]);
+            Run("click " + Frame(4), "wait 1");
+            Assert.Equal(Loc.GetString("FREE_LOCKED"), Info);
+            Run("click OK", "wait 1", "click " + Frame(3), "wait 2");
+            Assert.True(Loaded("ScreenMosaics"));
+            Assert.False(Loaded("ScreenFree"));
+            Assert.True(Reg.IsFree);
+            Assert.Equal(3, Reg.LevelToLoad);
+            Assert.Equal(0, EngineLoop.ExceptionCount);
+        }
+
+        [Fact]
+        public void FreeWinCountsCompletionsLeavesTheMapAndTicksTheLevel()
+        {
+            StartInFree(4, "Cheater", new int[120]);
+            Reg.Coins = new Vector2(300, 300);
+            for (int k = 1; k <= 2; k++)
+            {
+                Run("click " + Frame(2), "wait 2", "key LeftControl LeftShift F12", "wait 8");
+                Assert.Equal(2 * k - 1, Reg.FreeLevels[1]);
+                Assert.Equal(2 * k - 1, Host.Find("WindowSummary(Clone)").GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Star") && i.name != "Stars"));
+                Run("click Close", "wait 3");
+                Assert.True(Loaded("ScreenFree"));
+                Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(2).Tick.sprite.name);
+                Assert.True(FrameOf(2).Tick.gameObject.activeSelf);
+            }
+            Assert.Equal(4, Reg.LevelMax);
+            Assert.Equal(0, Reg.LevelStars[1]);
+            Assert.Equal(300, Reg.Bank);
+            Assert.Equal(0, EngineLoop.ExceptionCount);
+        }
+
+        [Fact]
+        public void CloseReturnsToTheMainScreenAndTheInfoComesOnce()
+        {
+            StartInFree(1);
+            Run("click OK", "wait 1", "click Close", "wait 2");
+            Assert.True(Loaded("ScreenMain"));
+            Assert.False(Loaded("ScreenFree"));
+            Run("click Free", "wait 2");
+            Assert.False(Shown("WindowInfo(Clone)"));
+            Assert.Equal(0, EngineLoop.ExceptionCount);
+        }
+
+        // a level is open once the map has passed it (it is below LevelMax)
+        [Theory]
+        [InlineData(1)]
+        [InlineData(13)]
+        [InlineData(121)]
+        public void LevelsFromLevelMaxOnAreLocked(int _levelMax)
+        {
+            StartInFree(_levelMax, _free: new int[120]);
+            for (int level = 1; level <= 120; level++) Assert.Equal(level >= _levelMax, FrameOf(level).Lock.gameObject.activeSelf);
+        }
+
+        // a count of 1 (first completion) shows a new tick once and becomes 2; more show a plain tick
+        [Theory]
+        [InlineData(0, null, 0)]
+        [InlineData(1, "tick_new", 2)]
+        [InlineData(2, "tick", 2)]
+        [InlineData(5, "tick", 5)]
+        public void TickShowsCompletions(int _count, string _tick, int _after)
+        {
+            int[] free = new int[120];
+            free[0] = _count;
+            StartInFree(121, _free: free);
+            Assert.Equal(_tick, FrameOf(1).Tick.gameObject.activeSelf ? FrameOf(1).Tick.sprite.name : null);
+            Assert.Equal(_after, Reg.FreeLevels[0]);
+        }
+    }
+}
