@@ -1,4 +1,4 @@
-// The program's start: Unity's player. Saves go to ./save (or the folder MOSAICS_SAVE names); commands come from standard input.
+// The program's start: Unity's player. Saves go to ./save; commands come from standard input.
 using System;
 using System.IO;
 using UnityEngine;
@@ -7,7 +7,7 @@ public static class Program
 {
     public static void Main()
     {
-        Application.persistentDataPath = Environment.GetEnvironmentVariable("MOSAICS_SAVE") ?? Path.Combine(Directory.GetCurrentDirectory(), "save");
+        Application.persistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "save");
         Directory.CreateDirectory(Application.persistentDataPath);
         Host.RegisterAll();
         Host.Start();

@@ -108,7 +108,7 @@ public class WSummary : WBase
 
 	void OpenStar(int _star)
 	{
-		if (_star <= 0 || StarsCount - _star >= Stars.Length)
+		if (_star <= 0)
 			return;				// no stars
 
 		GameObject star = Stars [StarsCount - _star].gameObject;
