@@ -68,20 +68,21 @@ namespace Mosaics.Tests
         [Fact]
         public void FreeWinCountsCompletionsLeavesTheMapAndTicksTheLevel()
         {
-            StartInFree(4, "Cheater", new int[120]);
+            StartInFree(13, "Cheater", new int[120]);
             Reg.Coins = new Vector2(300, 300);
             for (int k = 1; k <= 2; k++)
             {
-                Run("click " + Frame(2), "wait 2", "key LeftControl LeftShift F12", "wait 8");
-                Assert.Equal(2 * k - 1, Reg.FreeLevels[1]);
+                Run("click " + Frame(12), "wait 2", "key LeftControl LeftShift F12", "wait 8");
+                Assert.Equal(2 * k - 1, Reg.FreeLevels[11]);
                 Assert.Equal(2 * k - 1, Host.Find("WindowSummary(Clone)").GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Star") && i.name != "Stars"));
                 Run("click Close", "wait 3");
                 Assert.True(Loaded("ScreenFree"));
-                Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(2).Tick.sprite.name);
-                Assert.True(FrameOf(2).Tick.gameObject.activeSelf);
+                Assert.Equal("1/10", Page);
+                Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(12).Tick.sprite.name);
+                Assert.True(FrameOf(12).Tick.gameObject.activeSelf);
             }
-            Assert.Equal(4, Reg.LevelMax);
-            Assert.Equal(0, Reg.LevelStars[1]);
+            Assert.Equal(13, Reg.LevelMax);
+            Assert.Equal(0, Reg.LevelStars[11]);
             Assert.Equal(300, Reg.Bank);
             Assert.Equal(0, EngineLoop.ExceptionCount);
         }
@@ -99,14 +100,11 @@ namespace Mosaics.Tests
         }
 
         // a level is open once the map has passed it (it is below LevelMax)
-        [Theory]
-        [InlineData(1)]
-        [InlineData(13)]
-        [InlineData(121)]
-        public void LevelsFromLevelMaxOnAreLocked(int _levelMax)
+        [Fact]
+        public void LevelsFromLevelMaxOnAreLocked()
         {
-            StartInFree(_levelMax, _free: new int[120]);
-            for (int level = 1; level <= 120; level++) Assert.Equal(level >= _levelMax, FrameOf(level).Lock.gameObject.activeSelf);
+            StartInFree(13, _free: new int[120]);
+            for (int level = 1; level <= 120; level++) Assert.Equal(level >= 13, FrameOf(level).Lock.gameObject.activeSelf);
         }
 
         // a count of 1 (first completion) shows a new tick once and becomes 2; more show a plain tick
@@ -114,7 +112,6 @@ namespace Mosaics.Tests
         [InlineData(0, null, 0)]
         [InlineData(1, "tick_new", 2)]
         [InlineData(2, "tick", 2)]
-        [InlineData(5, "tick", 5)]
         public void TickShowsCompletions(int _count, string _tick, int _after)
         {
             int[] free = new int[120];

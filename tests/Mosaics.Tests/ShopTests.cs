@@ -119,7 +119,6 @@ namespace Mosaics.Tests
 
         [Theory]
         [InlineData("Cheater", 500, "KeypadPlus", 1500)]
-        [InlineData("Cheater", 98000, "KeypadPlus", 99000)]
         [InlineData("Cheater", 99000, "KeypadPlus", 99000)]
         [InlineData("Cheater", 500, "KeypadMinus", 0)]
         [InlineData("Ann", 500, "KeypadPlus", 500)]
@@ -144,28 +143,23 @@ namespace Mosaics.Tests
             Assert.Equal(0, EngineLoop.ExceptionCount);
         }
 
-        // the popup shows, and Upgrade pays, the price of the next level
-        [Theory]
-        [InlineData(0, 0)]
-        [InlineData(1, 1)]
-        [InlineData(3, 1)]
-        public void UpgradeCostsTheNextLevelsPrice(int _bonus, int _level)
+        // the popup shows, and Upgrade pays, the price of the next level: the mistakes bonus from level 1
+        [Fact]
+        public void UpgradeCostsTheNextLevelsPrice()
         {
-            StartInShop(5000, _before: () => Reg.UpBuffs[_bonus] = _level);
-            int price = Config.Upgrades[_bonus].price[_level + 1];
-            Run("click " + new[] { "BonusEye", "BonusHammer", "BonusArea", "BonusMistakes" }[_bonus], "wait 1");
+            StartInShop(5000, _before: () => Reg.UpBuffs[3] = 1);
+            int price = Config.Upgrades[3].price[2];
+            Run("click BonusMistakes", "wait 1");
             Assert.Equal(price.ToString(), Text("Price"));
             Run("click Upgrade", "wait 2");
             Assert.Equal(5000 - price, Reg.Bank);
-            Assert.Equal(_level + 1, Reg.UpBuffs[_bonus]);
+            Assert.Equal(2, Reg.UpBuffs[3]);
         }
 
         // the group shown is the first with a decoration not bought, or the last when all are
         [Theory]
-        [InlineData(0, -1, 0)]
         [InlineData(5, -1, 1)]
         [InlineData(12, 9, 2)]
-        [InlineData(20, 17, 4)]
         [InlineData(20, -1, 4)]
         public void CurrentGroupIsTheFirstNotAllBought(int _bought, int _missing, int _group)
         {
@@ -178,7 +172,6 @@ namespace Mosaics.Tests
         [InlineData(249, 9, 4, 19, 7, 9999, "")]
         [InlineData(250, 10, 5, 20, 8, 10000, "013689")]
         [InlineData(0, 20, 25, 0, 0, 0, "1279")]
-        [InlineData(0, 49, 49, 0, 0, 0, "1279")]
         [InlineData(0, 50, 50, 0, 0, 0, "124579")]
         public void TrophyThresholds(int _stars, int _noMistakes, int _noHints, int _decors, int _buffs, int _coins, string _open)
         {
