@@ -16,7 +16,8 @@ namespace UnityEngine
 
         public static void SetResolution(int _width, int _height, bool _fullscreen)
         {
-            if (_width > 0 && _height > 0) { width = _width; height = _height; }
+            width = _width;
+            height = _height;
             fullScreen = _fullscreen;
         }
     }
@@ -25,8 +26,6 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static bool visible { get; set; } = true;
-
         // The texture of the last SetCursor (null: the system cursor).
         public static Texture2D Texture { get; private set; }
 

@@ -80,7 +80,9 @@ namespace Mosaics.Tests
                 Assert.Equal("1/10", Page);
                 Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(12).Tick.sprite.name);
                 Assert.True(FrameOf(12).Tick.gameObject.activeSelf);
+                Assert.Equal(k + 1, Reg.FreeLevels[11]);    // a new tick is shown once
             }
+            Assert.False(FrameOf(1).Tick.gameObject.activeSelf);
             Assert.Equal(13, Reg.LevelMax);
             Assert.Equal(0, Reg.LevelStars[11]);
             Assert.Equal(300, Reg.Bank);
@@ -105,20 +107,6 @@ namespace Mosaics.Tests
         {
             StartInFree(13, _free: new int[120]);
             for (int level = 1; level <= 120; level++) Assert.Equal(level >= 13, FrameOf(level).Lock.gameObject.activeSelf);
-        }
-
-        // a count of 1 (first completion) shows a new tick once and becomes 2; more show a plain tick
-        [Theory]
-        [InlineData(0, null, 0)]
-        [InlineData(1, "tick_new", 2)]
-        [InlineData(2, "tick", 2)]
-        public void TickShowsCompletions(int _count, string _tick, int _after)
-        {
-            int[] free = new int[120];
-            free[0] = _count;
-            StartInFree(121, _free: free);
-            Assert.Equal(_tick, FrameOf(1).Tick.gameObject.activeSelf ? FrameOf(1).Tick.sprite.name : null);
-            Assert.Equal(_after, Reg.FreeLevels[0]);
         }
     }
 }

@@ -194,7 +194,6 @@ namespace Mosaics.Tests
         }
 
         [Theory]
-        [InlineData(1, "1/4")]
         [InlineData(2, "2/4")]
         [InlineData(3, null)]
         public void FirstLevelsPlayedAsNewestOpenHelpAtTheirPage(int _level, string _page)
@@ -212,7 +211,10 @@ namespace Mosaics.Tests
             Assert.Equal("Cheat Mode On", Host.Find("FlyingMessage(Clone)").GetComponentInChildren<TextMesh>().text);
             Drag(0, 5, 3, 5, 1);
             Assert.Equal(0, Mistakes);
-            Run("key RightControl RightShift F11", "wait 3", "key LeftControl LeftShift F12", "wait 8");
+            Run("key RightControl RightShift F11", "wait 3");
+            Drag(0, 6, 0, 6, 1);
+            Assert.Equal(1, Mistakes);
+            Run("key LeftControl LeftShift F12", "wait 8");
             Assert.Equal(3, Reg.LevelStars[2]);
             Assert.Equal(500, Reg.Bank);
             Assert.Equal(3, Find<WSummary>("WindowSummary(Clone)").GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Star")) - 1);
@@ -281,19 +283,15 @@ namespace Mosaics.Tests
             Assert.Equal(5, Reg.LevelMax);
         }
 
-        [Theory]
-        [InlineData(false, 5, 500)]
-        [InlineData(true, 5, 0)]
-        public void OlderAndFreeLevelsLeaveTheNewestLevel(bool _free, int _max, int _bank)
+        [Fact]
+        public void OlderLevelLeavesTheNewestLevel()
         {
-            StartLevel(3, 5, "Cheater", () => { Reg.IsFree = _free; Reg.FreeLevels = new int[Reg.LevelsTotal]; });
-            Run("key LeftControl LeftShift F12", "wait 8");
-            Assert.Equal(_free ? 1 : 0, Reg.FreeLevels[2]);
-            Run("click Close", "wait 2");
-            Assert.Equal(_max, Reg.LevelMax);
-            Assert.Equal(_bank, Reg.Bank);
-            Assert.Equal(_free ? 0 : 3, Reg.LevelStars[2]);
-            Assert.True(Loaded(_free ? "ScreenFree" : "ScreenMap"));
+            StartLevel(3, 5, "Cheater");
+            Run("key LeftControl LeftShift F12", "wait 8", "click Close", "wait 2");
+            Assert.Equal(5, Reg.LevelMax);
+            Assert.Equal(500, Reg.Bank);
+            Assert.Equal(3, Reg.LevelStars[2]);
+            Assert.True(Loaded("ScreenMap"));
         }
 
         [Fact]

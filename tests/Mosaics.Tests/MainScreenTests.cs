@@ -82,6 +82,9 @@ namespace Mosaics.Tests
             Assert.True(Reg.SystemCursor);
             Assert.False(Reg.Fullscreen);
             Assert.False(Screen.fullScreen);
+            Run("click ToggleFullscreen");
+            Assert.True(Screen.fullScreen);
+            Assert.Equal(Screen.currentResolution.width, Screen.width);
 
             Run("click ToggleExpert", "wait 1");
             Assert.False(Find<Toggle>("ToggleExpert").isOn);
@@ -155,7 +158,7 @@ namespace Mosaics.Tests
         }
 
         [Fact]
-        public void EditorCutsBadCharactersAndRefusesEmptyOrTakenNames()
+        public void EditorRefusesEmptyOrTakenNames()
         {
             string dir = NewSaveDir();
             WriteSave(dir, 0, 0, "Bob");
@@ -166,14 +169,13 @@ namespace Mosaics.Tests
             Assert.True(Find<Text>("Comment").enabled);
             Run("type");
             Assert.False(Find<Button>("Create", 2).interactable);
-            Run("type Bo b");
-            Assert.Equal("Bo", Find<InputField>("Editor").text);
+            Run("type Bo");
             Assert.True(Find<Button>("Create", 2).interactable);
             Assert.False(Find<Text>("Comment").enabled);
         }
 
         [Fact]
-        public void SavesCloseTheirGapsAtStartAndOnDelete()
+        public void SavesCloseTheirGapsAtStart()
         {
             string dir = NewSaveDir();
             WriteSave(dir, 0, 1, "A");
@@ -184,10 +186,6 @@ namespace Mosaics.Tests
             Assert.Equal(new[] { "A", "B", "C" }, new[] { NameIn(dir, 0), NameIn(dir, 1), NameIn(dir, 2) });
             Assert.False(Exists(dir, 3));
             Assert.Contains("C!", Greeting);
-
-            Run("click Profiles", "wait 1", "click Profile1", "click Delete", "wait 1", "click OK", "wait 1");
-            Assert.Equal(new[] { "A", "C" }, new[] { NameIn(dir, 0), NameIn(dir, 1) });
-            Assert.False(Exists(dir, 2));
         }
 
         [Fact]

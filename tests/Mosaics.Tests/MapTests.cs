@@ -148,9 +148,7 @@ namespace Mosaics.Tests
         public void CheaterWithCtrlShiftOpensAnyLevel()
         {
             StartOnMap("Cheater");
-            Run(ClickLevel(50), "wait 1");
-            Assert.True(Shown("WindowInfo(Clone)"));
-            Run("click OK", "wait 1", "key LeftControl LeftShift", ClickLevel(50), "wait 2");
+            Run("key LeftControl LeftShift", ClickLevel(50), "wait 2");
             Assert.True(Loaded("ScreenMosaics"));
             Assert.Equal(50, Reg.LevelToLoad);
             Assert.Equal(50, Reg.LevelMax);

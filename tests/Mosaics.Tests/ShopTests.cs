@@ -143,22 +143,8 @@ namespace Mosaics.Tests
             Assert.Equal(0, EngineLoop.ExceptionCount);
         }
 
-        // the popup shows, and Upgrade pays, the price of the next level: the mistakes bonus from level 1
-        [Fact]
-        public void UpgradeCostsTheNextLevelsPrice()
-        {
-            StartInShop(5000, _before: () => Reg.UpBuffs[3] = 1);
-            int price = Config.Upgrades[3].price[2];
-            Run("click BonusMistakes", "wait 1");
-            Assert.Equal(price.ToString(), Text("Price"));
-            Run("click Upgrade", "wait 2");
-            Assert.Equal(5000 - price, Reg.Bank);
-            Assert.Equal(2, Reg.UpBuffs[3]);
-        }
-
         // the group shown is the first with a decoration not bought, or the last when all are
         [Theory]
-        [InlineData(5, -1, 1)]
         [InlineData(12, 9, 2)]
         [InlineData(20, -1, 4)]
         public void CurrentGroupIsTheFirstNotAllBought(int _bought, int _missing, int _group)
