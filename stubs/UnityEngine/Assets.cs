@@ -32,7 +32,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
@@ -41,7 +40,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D _texture, Rect _rect, Vector2 _pivot, float _pixelsPerUnit = 100f)
         {
             Sprite s = new Sprite();
-            s.texture = _texture;
             s.rect = _rect;
             s.pivot = new Vector2(_pivot.x * _rect.width, _pivot.y * _rect.height);
             s.pixelsPerUnit = _pixelsPerUnit;

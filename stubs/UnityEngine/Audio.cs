@@ -7,15 +7,11 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
-        [SerializeField] private bool m_Loop;
         [NonSerialized] private bool playing;
         [NonSerialized] private bool paused;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool isPlaying { get { return playing && !paused; } }
 
         public void Play() { playing = true; paused = false; }

@@ -41,8 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return enabledFlag && owner != null && owner.activeInHierarchy; } }
-
         internal override void RefreshLife(bool _goActive)
         {
             bool want = _goActive && enabledFlag;

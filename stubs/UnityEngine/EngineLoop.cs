@@ -52,7 +52,6 @@ namespace UnityEngine
             Time.frameCount++;
             GameTime += Time.deltaTime;
             Time.time = (float)GameTime;
-            Time.unscaledTime += Time.FrameStep;
             for (int i = 0; i < 3; i++)
             {
                 Input.mouseDown[i] = mouseWanted[i] && !Input.mouse[i];
@@ -104,7 +103,7 @@ namespace UnityEngine
             Resources.cache.Clear();
             buildDepth = assetDepth = 0;
             GameTime = 0;
-            Time.time = Time.unscaledTime = 0;
+            Time.time = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             keysWanted.Clear();
@@ -144,11 +143,6 @@ namespace UnityEngine
         }
 
         internal static void AddInvoke(MonoBehaviour _target, string _name, float _time) { invokes.Add((_target, _name, GameTime + _time)); }
-
-        internal static void CancelInvoke(MonoBehaviour _target, string _name)
-        {
-            invokes.RemoveAll(i => i.target == _target && (_name == null || i.name == _name));
-        }
 
         internal static void StopCoroutines(MonoBehaviour _owner)
         {

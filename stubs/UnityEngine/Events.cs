@@ -13,12 +13,6 @@ namespace UnityEngine.Events
 
         internal void Add(Delegate _call) { if (_call != null) listeners.Add((_call, EngineLoop.Deferred)); }
 
-        internal void Remove(Delegate _call)
-        {
-            int i = listeners.FindIndex(l => l.call.Equals(_call));
-            if (i >= 0) listeners.RemoveAt(i);
-        }
-
         // As in Unity, only listeners added at run time go; those a builder wired stay.
         public void RemoveAllListeners() { listeners.RemoveAll(l => !l.persistent); }
 
@@ -43,7 +37,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction _call) { Add(_call); }
-        public void RemoveListener(UnityAction _call) { Remove(_call); }
         public void Invoke() { InvokeAll(d => ((UnityAction)d)()); }
     }
 
@@ -51,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> _call) { Add(_call); }
-        public void RemoveListener(UnityAction<T0> _call) { Remove(_call); }
         public void Invoke(T0 _arg0) { InvokeAll(d => ((UnityAction<T0>)d)(_arg0)); }
     }
 }

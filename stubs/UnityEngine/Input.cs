@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode _key) { return keys.Contains(_key); }
         public static bool GetKeyDown(KeyCode _key) { return keys.Contains(_key); }
-        public static bool GetMouseButton(int _button) { return mouse[_button]; }
         public static bool GetMouseButtonDown(int _button) { return mouseDown[_button]; }
         public static bool GetMouseButtonUp(int _button) { return mouseUp[_button]; }
     }

@@ -29,9 +29,6 @@ namespace UnityEngine
 
         public void Invoke(string _methodName, float _time) { EngineLoop.AddInvoke(this, _methodName, _time); }
 
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string _methodName) { EngineLoop.CancelInvoke(this, _methodName); }
-
         public Coroutine StartCoroutine(IEnumerator _routine)
         {
             if (!owner.LifeActive)

@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         public override bool Equals(object _other) { return _other is Object ? ReferenceEquals(this, _other) : _other == null && destroyed; }

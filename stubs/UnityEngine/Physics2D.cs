@@ -5,7 +5,5 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D { }
 
-    public class CircleCollider2D : Collider2D { }
-
     public class PolygonCollider2D : Collider2D { }
 }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's Renderer, SpriteRenderer, MeshRenderer, Material, TextMesh, ParticleSystem and Animator: state kept, nothing drawn.
+// Stands in for UnityEngine's Renderer, SpriteRenderer, Material, TextMesh, ParticleSystem and Animator: state kept, nothing drawn.
 using System;
 using System.Collections.Generic;
 
@@ -73,8 +73,6 @@ namespace UnityEngine
 
         internal override Bounds LocalBounds { get { return m_Sprite == null ? base.LocalBounds : m_Sprite.bounds; } }
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class ParticleSystemRenderer : Renderer { }
 

@@ -38,17 +38,14 @@ namespace UnityEngine.SceneManagement
         public override int GetHashCode() { return data == null ? 0 : data.GetHashCode(); }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class SceneManager
     {
         internal static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         internal static readonly List<SceneData> loaded = new List<SceneData>();
-        private static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> toLoad = new List<(string, LoadSceneMode, AsyncOperation)>();
-        private static readonly List<(SceneData scene, AsyncOperation op)> toUnload = new List<(SceneData, AsyncOperation)>();
+        private static readonly List<(string name, LoadSceneMode mode)> toLoad = new List<(string, LoadSceneMode)>();
+        private static readonly List<SceneData> toUnload = new List<SceneData>();
         private static SceneData active, building, dontDestroy, untitled;
 
         internal static SceneData DontDestroyScene
@@ -107,23 +104,21 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + _sceneName + "' couldn't be loaded because it has not been registered");
                 return null;
             }
-            AsyncOperation op = new AsyncOperation();
-            toLoad.Add((_sceneName, _mode, op));
-            return op;
+            toLoad.Add((_sceneName, _mode));
+            return new AsyncOperation();
         }
 
         public static AsyncOperation UnloadSceneAsync(string _sceneName) { return UnloadSceneAsync(GetSceneByName(_sceneName)); }
 
         public static AsyncOperation UnloadSceneAsync(Scene _scene)
         {
-            if (!_scene.isLoaded || _scene.data == dontDestroy || toUnload.Exists(u => u.scene == _scene.data))
+            if (!_scene.isLoaded || _scene.data == dontDestroy || toUnload.Contains(_scene.data))
             {
                 Debug.LogError("Scene to unload is invalid");
                 return null;
             }
-            AsyncOperation op = new AsyncOperation();
-            toUnload.Add((_scene.data, op));
-            return op;
+            toUnload.Add(_scene.data);
+            return new AsyncOperation();
         }
 
         // Runs the pending loads and unloads (called by EngineLoop at the end of a frame).
@@ -131,16 +126,16 @@ namespace UnityEngine.SceneManagement
         {
             var loads = toLoad.ToArray();
             toLoad.Clear();
-            foreach (var l in loads) Build(l.name, l.mode, l.op);
+            foreach (var l in loads) Build(l.name, l.mode);
             var unloads = toUnload.ToArray();
             toUnload.Clear();
-            foreach (var u in unloads) Unload(u.scene, u.op);
+            foreach (SceneData u in unloads) Unload(u);
         }
 
-        private static void Build(string _name, LoadSceneMode _mode, AsyncOperation _op)
+        private static void Build(string _name, LoadSceneMode _mode)
         {
             if (_mode == LoadSceneMode.Single)
-                foreach (SceneData s in loaded.ToArray()) if (s != dontDestroy) Unload(s, null);
+                foreach (SceneData s in loaded.ToArray()) if (s != dontDestroy) Unload(s);
             if (active == untitled && untitled != null && untitled.roots.Count == 0)
             {
                 loaded.Remove(untitled);
@@ -161,17 +156,15 @@ namespace UnityEngine.SceneManagement
                 building = prev;
             }
             if (!EngineLoop.Deferred) EngineLoop.RefreshAll();
-            _op.isDone = true;
         }
 
-        private static void Unload(SceneData _scene, AsyncOperation _op)
+        private static void Unload(SceneData _scene)
         {
             if (!_scene.loaded) return;
             foreach (GameObject root in _scene.roots.ToArray()) EngineLoop.DestroyNow(root);
             _scene.loaded = false;
             loaded.Remove(_scene);
             if (active == _scene) active = loaded.Find(s => s != dontDestroy);
-            if (_op != null) _op.isDone = true;
         }
 
         internal static void Reset()

@@ -9,9 +9,7 @@ namespace UnityEngine
         internal const float FrameStep = 0.02f;
 
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float deltaTime { get { return FrameStep * timeScale; } }
-        public static float unscaledDeltaTime { get { return FrameStep; } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -28,7 +26,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object _message) { Console.WriteLine(_message); }
-        public static void LogWarning(object _message) { Console.Error.WriteLine("Warning: " + _message); }
         public static void LogError(object _message) { Console.Error.WriteLine("Error: " + _message); }
     }
 }

@@ -9,11 +9,9 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
     }
 
     public class Canvas : Behaviour
@@ -86,7 +84,6 @@ namespace UnityEngine.UI
     public struct SpriteState
     {
         public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
         public Sprite disabledSprite { get; set; }
     }
 
@@ -140,7 +137,7 @@ namespace UnityEngine.UI
                 if (m_Group != null)
                 {
                     m_Group.Register(this);
-                    if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                    if (m_IsOn || !m_Group.AnyTogglesOn())
                     {
                         m_IsOn = true;
                         m_Group.NotifyToggleOn(this);
@@ -156,10 +153,7 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : MonoBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
         [NonSerialized] private readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
 
         public IEnumerable<Toggle> ActiveToggles() { return toggles.FindAll(t => t.isOn); }
 
@@ -180,10 +174,8 @@ namespace UnityEngine.UI
 
         [SerializeField] private string m_Text = "";
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [NonSerialized] private bool focused;
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public bool isFocused { get { return focused; } }
 
         public string text
         {
@@ -197,7 +189,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void ActivateInputField() { focused = true; }
+        public void ActivateInputField() { }
     }
 
     // value is kept between minValue and maxValue and fires onValueChanged only on a change.

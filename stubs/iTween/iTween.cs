@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear, easeInSine, easeOutSine, easeInOutSine, easeInCubic, easeOutCubic, easeInOutCubic, easeInExpo, easeOutExpo, easeInBack, easeOutBack, easeOutElastic }
-    public enum LoopType { none, loop, pingPong }
+    public enum LoopType { none, pingPong }
 
     private static GameObject cameraFade;
 
@@ -18,7 +18,7 @@ public class iTween : MonoBehaviour
     private float time, delay, wait, runningTime, percentage;
     private EaseType easeType;
     private LoopType loopType;
-    private bool realTime, started, reverse, stopped;
+    private bool started, reverse, stopped;
     private float[] from, to, cur, last;
     private Vector3[] path;
     private Type valueKind;
@@ -49,7 +49,7 @@ public class iTween : MonoBehaviour
     {
         _args = Clean(_args);
         Vector3 scale = _target.transform.localScale;
-        _target.transform.localScale = Axes(_args, "scale", scale, false);
+        _target.transform.localScale = Axes(_args, "scale", scale);
         _args["scale"] = scale;
         Launch(_target, _args, "scale");
     }
@@ -62,14 +62,14 @@ public class iTween : MonoBehaviour
     public static void ColorTo(GameObject _target, Hashtable _args)
     {
         _args = Clean(_args);
-        foreach (Transform child in Children(_target, _args)) ColorTo(child.gameObject, ChildArgs(_args));
+        foreach (Transform child in _target.transform) ColorTo(child.gameObject, ChildArgs(_args));
         Launch(_target, _args, "color");
     }
 
     public static void ColorFrom(GameObject _target, Hashtable _args)
     {
         _args = Clean(_args);
-        foreach (Transform child in Children(_target, _args)) ColorFrom(child.gameObject, ChildArgs(_args));
+        foreach (Transform child in _target.transform) ColorFrom(child.gameObject, ChildArgs(_args));
         Color color;
         if (GetColor(_target, out color))
         {
@@ -117,12 +117,11 @@ public class iTween : MonoBehaviour
     {
         if (args == null) { Destroy(this); return; }    // a copy made by Instantiate has nothing to run
         if (stopped) return;
-        float dt = realTime ? Time.unscaledDeltaTime : Time.deltaTime;
+        float dt = Time.deltaTime;
         if (wait > 0f) { wait -= dt; return; }
         if (!started)
         {
             started = true;
-            CallBack("onstart", args["onstartparams"]);
             ConflictCheck();
             if (stopped) return;
             Generate();
@@ -130,8 +129,7 @@ public class iTween : MonoBehaviour
         if (reverse ? percentage > 0f : percentage < 1f)
         {
             Apply();
-            if (type == "value") CallBack("onupdate", Value());
-            else CallBack("onupdate", args["onupdateparams"]);
+            CallBack("onupdate", type == "value" ? Value() : null);
             runningTime += dt;
             float part = time > 0f ? runningTime / time : 1f;
             percentage = reverse ? 1f - part : part;
@@ -152,7 +150,6 @@ public class iTween : MonoBehaviour
         tween.delay = tween.wait = _args.ContainsKey("delay") ? Num(_args["delay"]) : 0f;
         tween.easeType = _args["easetype"] is EaseType ease ? ease : EaseType.easeOutExpo;
         tween.loopType = _args["looptype"] is LoopType loop ? loop : LoopType.none;
-        tween.realTime = _args["ignoretimescale"] is bool real && real;
     }
 
     // a running tween of the same kind gives way to a new one, unless both are the same
@@ -170,7 +167,6 @@ public class iTween : MonoBehaviour
     void Generate()
     {
         Transform tr = transform;
-        bool local = args["islocal"] is bool l && l;
         switch (type)
         {
             case "value":
@@ -178,25 +174,20 @@ public class iTween : MonoBehaviour
                 Set(Floats(args["from"]), Floats(args["to"]));
                 break;
             case "move":
-                Vector3 pos = local ? tr.localPosition : tr.position;
+                Vector3 pos = tr.position;
                 if (args["path"] != null) { MakePath(pos); Set(new float[1], new float[] { 1f }); }
-                else
-                {
-                    Vector3 target = Axes(args, "position", pos, local);
-                    Set(Floats(pos), Floats(target));
-                    if (args.ContainsKey("speed")) time = Vector3.Distance(pos, target) / Num(args["speed"]);
-                }
+                else Set(Floats(pos), Floats(Axes(args, "position", pos)));
                 break;
             case "scale":
-                Set(Floats(tr.localScale), Floats(Axes(args, "scale", tr.localScale, true)));
+                Set(Floats(tr.localScale), Floats(Axes(args, "scale", tr.localScale)));
                 break;
             case "rotate":
-                Vector3 angles = local ? tr.localEulerAngles : tr.eulerAngles;
-                Vector3 end = Axes(args, "rotation", angles, local);
+                Vector3 angles = tr.eulerAngles;
+                Vector3 end = Axes(args, "rotation", angles);
                 Set(Floats(angles), Floats(new Vector3(Clerp(angles.x, end.x), Clerp(angles.y, end.y), Clerp(angles.z, end.z))));
                 break;
             case "rotateadd":
-                Set(new float[3], Floats(args["amount"] is Vector3 amount ? amount : Axes(args, "", Vector3.zero, false)));
+                Set(new float[3], Floats(args["amount"] is Vector3 amount ? amount : Axes(args, "", Vector3.zero)));
                 break;
             case "color":
                 Color color;
@@ -207,8 +198,7 @@ public class iTween : MonoBehaviour
                 audioSource = args["audiosource"] as AudioSource;
                 if (audioSource == null) audioSource = GetComponent<AudioSource>();
                 float volume = audioSource != null ? audioSource.volume : 0f;
-                float pitch = audioSource != null ? audioSource.pitch : 1f;
-                Set(new float[] { volume, pitch }, new float[] { args.ContainsKey("volume") ? Num(args["volume"]) : volume, args.ContainsKey("pitch") ? Num(args["pitch"]) : pitch });
+                Set(new float[] { volume }, new float[] { args.ContainsKey("volume") ? Num(args["volume"]) : volume });
                 break;
         }
     }
@@ -226,18 +216,16 @@ public class iTween : MonoBehaviour
         float e = Ease(easeType, percentage);
         for (int i = 0; i < cur.Length; i++) cur[i] = from[i] + (to[i] - from[i]) * e;
         Transform tr = transform;
-        bool local = args["islocal"] is bool l && l;
         switch (type)
         {
             case "move":
-                Vector3 pos = path != null ? Interp(cur[0]) : Vec(cur);
-                if (local) tr.localPosition = pos; else tr.position = pos;
+                tr.position = path != null ? Interp(cur[0]) : Vec(cur);
                 break;
             case "scale":
                 tr.localScale = Vec(cur);
                 break;
             case "rotate":
-                if (local) tr.localRotation = Quaternion.Euler(Vec(cur)); else tr.rotation = Quaternion.Euler(Vec(cur));
+                tr.rotation = Quaternion.Euler(Vec(cur));
                 break;
             case "rotateadd":
                 tr.Rotate(Vec(cur) - Vec(last));
@@ -247,9 +235,7 @@ public class iTween : MonoBehaviour
                 SetColor(gameObject, new Color(cur[0], cur[1], cur[2], cur[3]));
                 break;
             case "audio":
-                if (audioSource == null) break;
-                audioSource.volume = cur[0];
-                audioSource.pitch = cur[1];
+                if (audioSource != null) audioSource.volume = cur[0];
                 break;
         }
     }
@@ -262,8 +248,7 @@ public class iTween : MonoBehaviour
         if (loopType == LoopType.none) Dispose();
         else
         {
-            if (loopType == LoopType.loop) { percentage = 0f; Apply(); }
-            else reverse = !reverse;
+            reverse = !reverse;
             runningTime = 0f;
             wait = delay;
         }
@@ -338,12 +323,11 @@ public class iTween : MonoBehaviour
         return true;
     }
 
-    // the vector under _key (a Vector3 or a Transform), else _base with the x, y, z given
-    static Vector3 Axes(Hashtable _args, string _key, Vector3 _base, bool _local)
+    // the vector under _key, else _base with the x, y, z given
+    static Vector3 Axes(Hashtable _args, string _key, Vector3 _base)
     {
         if (_args[_key] is Vector3 v) return v;
         if (_args[_key] is Vector2 v2) return v2;
-        if (_args[_key] is Transform t) return _key == "scale" ? t.localScale : _key == "rotation" ? t.eulerAngles : _local ? t.localPosition : t.position;
         if (_args.ContainsKey("x")) _base.x = Num(_args["x"]);
         if (_args.ContainsKey("y")) _base.y = Num(_args["y"]);
         if (_args.ContainsKey("z")) _base.z = Num(_args["z"]);
@@ -358,11 +342,6 @@ public class iTween : MonoBehaviour
         if (_args.ContainsKey("b")) _base.b = Num(_args["b"]);
         if (_args.ContainsKey("a")) _base.a = Num(_args["a"]);
         return _base;
-    }
-
-    static IEnumerable Children(GameObject _target, Hashtable _args)
-    {
-        return _args["includechildren"] is bool all && !all ? new Transform[0] : (IEnumerable)_target.transform;
     }
 
     static Hashtable ChildArgs(Hashtable _args)
@@ -412,14 +391,8 @@ public class iTween : MonoBehaviour
     // a Catmull-Rom spline through the current place and the path's points
     void MakePath(Vector3 _pos)
     {
-        Vector3[] points = args["path"] as Vector3[];
-        if (points == null)
-        {
-            Transform[] marks = (Transform[])args["path"];
-            points = new Vector3[marks.Length];
-            for (int i = 0; i < marks.Length; i++) points[i] = marks[i].position;
-        }
-        bool plot = points[0] != _pos && !(args["movetopath"] is bool m && !m);
+        Vector3[] points = (Vector3[])args["path"];
+        bool plot = points[0] != _pos;
         int offset = plot ? 2 : 1;
         path = new Vector3[points.Length + offset + 1];
         if (plot) path[1] = _pos;
