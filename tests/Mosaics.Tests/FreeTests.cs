@@ -12,10 +12,7 @@ namespace Mosaics.Tests
         // a saved profile that passed the levels before _levelMax, with free-play counts _free (none: first visit), then Free clicked
         static void StartInFree(int _levelMax, string _name = "Ann", int[] _free = null)
         {
-            string dir = NewSaveDir();
-            WriteSave(dir, 0, 1, _name);
-            Start(dir);
-            Run("wait 1");
+            StartWithSave(_name);
             Reg.LevelMax = _levelMax;
             Reg.FreeLevels = _free;
             Run("click Free", "wait 1");
@@ -24,8 +21,6 @@ namespace Mosaics.Tests
         static string Frame(int _level) { return _level == 1 ? "Frame" : "Frame(Clone) " + (_level - 1); }
 
         static SpriteButtonFrame FrameOf(int _level) { return _level == 1 ? Find<SpriteButtonFrame>("Frame") : Find<SpriteButtonFrame>("Frame(Clone)", _level - 1); }
-
-        static bool Loaded(string _scene) { return EngineLoop.LoadedScenes.Any(s => s.name == _scene); }
 
         static string Info { get { return Host.Find("WindowInfo(Clone)").GetComponentInChildren<Text>().text; } }
 

@@ -43,6 +43,20 @@ namespace Mosaics.Tests
             return Application.persistentDataPath;
         }
 
+        // a profile _name saved before the start, its main screen up
+        public static void StartWithSave(string _name)
+        {
+            string dir = NewSaveDir();
+            WriteSave(dir, 0, 1, _name);
+            Start(dir);
+            Run("wait 1");
+        }
+
+        public static bool Loaded(string _scene)
+        {
+            return EngineLoop.LoadedScenes.Any(_s => _s.name == _scene);
+        }
+
         // typed commands, as the program reads them; returns what they print
         public static string Run(params string[] _commands)
         {

@@ -17,18 +17,13 @@ namespace Mosaics.Tests
         // a saved profile whose newest level is _max, _before applied on the map, then a click on level _level
         static void StartLevel(int _level, int _max = 0, string _name = "Ann", Action _before = null)
         {
-            string dir = NewSaveDir();
-            WriteSave(dir, 0, 1, _name);
-            Start(dir);
-            Run("wait 1");
+            StartWithSave(_name);
             Reg.Comixes[1] = 2;
             Reg.LevelMax = Math.Max(_level, _max);
             Run("click Map", "wait 2");
             if (_before != null) _before();
             Run(_level == 1 ? "click Point" : "click Point(Clone) " + (_level - 1), "wait 2");
         }
-
-        static bool Loaded(string _scene) { return EngineLoop.LoadedScenes.Any(s => s.name == _scene); }
 
         static T Field<T>(object _obj, string _name)
         {

@@ -13,16 +13,11 @@ namespace Mosaics.Tests
         // a saved profile on the main screen (comic 1 and its story seen unless _fresh), _before applied, then Map clicked
         static void StartOnMap(string _name = "Ann", bool _fresh = false, Action _before = null, string _wait = "wait 2")
         {
-            string dir = NewSaveDir();
-            WriteSave(dir, 0, 1, _name);
-            Start(dir);
-            Run("wait 1");
+            StartWithSave(_name);
             if (!_fresh) Reg.Comixes[1] = 2;
             if (_before != null) _before();
             Run("click Map", _wait);
         }
-
-        static bool Loaded(string _scene) { return EngineLoop.LoadedScenes.Any(s => s.name == _scene); }
 
         static string ClickLevel(int _level) { return _level == 1 ? "click Point" : "click Point(Clone) " + (_level - 1); }
 

@@ -13,17 +13,12 @@ namespace Mosaics.Tests
         // a saved profile with _coins, _before applied on the main screen, then map → Shop
         static void StartInShop(int _coins, string _name = "Ann", Action _before = null)
         {
-            string dir = NewSaveDir();
-            WriteSave(dir, 0, 1, _name);
-            Start(dir);
-            Run("wait 1");
+            StartWithSave(_name);
             Reg.Comixes[1] = 2;
             Reg.Coins = new Vector2(_coins, _coins);
             if (_before != null) _before();
             Run("click Map", "wait 2", "click Shop", "wait 2");
         }
-
-        static bool Loaded(string _scene) { return EngineLoop.LoadedScenes.Any(s => s.name == _scene); }
 
         // the upgrade button's mark: tick, plus or none
         static string Mark(string _button)
