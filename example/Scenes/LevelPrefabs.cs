@@ -55,10 +55,10 @@ public static class LevelPrefabs
         GameObject root = Host.AddWindow("WindowIngame", out GameObject w, 500, 500);
         WIngame wi = root.AddComponent<WIngame>();
         Host.AddText(w, "Title", "", 0, 1.9f);
-        Host.AddText(Host.AddButton(w, "Restart", wi.Restart, 0, 1f).gameObject, "Text", "", 0, 0, 200, 50);
-        Host.AddText(Host.AddButton(w, "Map", wi.Map, 0, 0.3f).gameObject, "Text", "", 0, 0, 200, 50);
-        Host.AddText(Host.AddButton(w, "Settings", wi.Settings, 0, -0.4f).gameObject, "Text", "", 0, 0, 200, 50);
-        Host.AddText(Host.AddButton(w, "Help", wi.Help, 0, -1.1f).gameObject, "Text", "", 0, 0, 200, 50);
+        Host.AddLabelledButton(w, "Restart", wi.Restart, 0, 1f);
+        Host.AddLabelledButton(w, "Map", wi.Map, 0, 0.3f);
+        Host.AddLabelledButton(w, "Settings", wi.Settings, 0, -0.4f);
+        Host.AddLabelledButton(w, "Help", wi.Help, 0, -1.1f);
         Host.AddButton(w, "Close", wi.Close, 2.1f, 2.1f, 50, 50);
         return root;
     }

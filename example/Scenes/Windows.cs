@@ -38,8 +38,8 @@ public static class Windows
         GameObject root = Host.AddWindow("WindowProfiles", out GameObject w, 700, 600);
         WProfiles wp = root.AddComponent<WProfiles>();
         Host.AddText(w, "Title", "", 0, 2.5f);
-        Host.AddText(Host.AddButton(w, "Create", wp.ProfileCreate, -1.5f, -2.2f).gameObject, "Text", "", 0, 0, 200, 50);
-        Host.AddText(Host.AddButton(w, "Delete", wp.ProfileDelete, 1.5f, -2.2f).gameObject, "Text", "", 0, 0, 200, 50);
+        Host.AddLabelledButton(w, "Create", wp.ProfileCreate, -1.5f, -2.2f);
+        Host.AddLabelledButton(w, "Delete", wp.ProfileDelete, 1.5f, -2.2f);
         for (int i = 0; i < 5; i++)
         {
             Button pb = Host.AddButton(w, "Profile" + i, root, "ProfileSelect", i.ToString(), 0, 1.7f - i * 0.55f);
@@ -71,7 +71,7 @@ public static class Windows
         Host.AddText(fullscreen.gameObject, "Label", "", 2.5f, 0);
         Toggle expert = Host.AddToggle(w, "ToggleExpert", null, -3, -1f);
         Host.AddText(expert.gameObject, "Label", "", 2.5f, 0);
-        Host.AddText(Host.AddButton(w, "Credits", ws.OpenCredits, -1.5f, -2.5f).gameObject, "Text", "", 0, 0, 200, 50);
+        Host.AddLabelledButton(w, "Credits", ws.OpenCredits, -1.5f, -2.5f);
         Host.AddButton(w, "Continue", ws.Continue, 1.5f, -2.5f);
         Host.Set(ws, "SliderSound", sound);
         Host.Set(ws, "SliderMusic", music);
