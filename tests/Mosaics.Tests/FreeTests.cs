@@ -61,25 +61,31 @@ namespace Mosaics.Tests
         }
 
         [Fact]
-        public void FreeWinCountsCompletionsLeavesTheMapAndTicksTheLevel()
+        public void FreeWinsCountCompletionsAndShowTheirStarsAndALossTriesAgain()
         {
             StartInFree(13, "Cheater", new int[120]);
             Reg.Coins = new Vector2(300, 300);
-            for (int k = 1; k <= 2; k++)
+            for (int k = 1; k <= 3; k++)
             {
-                Run("click " + Frame(12), "wait 2", "key LeftControl LeftShift F12", "wait 8");
-                Assert.Equal(2 * k - 1, Reg.FreeLevels[11]);
-                Assert.Equal(2 * k - 1, Host.Find("WindowSummary(Clone)").GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Star") && i.name != "Stars"));
+                Run("click " + Frame(3), "wait 2", "key LeftControl LeftShift F12", "wait 8");
+                Assert.Equal(3, Host.Find("WindowSummary(Clone)").GetComponentsInChildren<Image>().Count(i => i.name.StartsWith("Star") && i.name != "Stars"));
                 Run("click Close", "wait 3");
                 Assert.True(Loaded("ScreenFree"));
                 Assert.Equal("1/10", Page);
-                Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(12).Tick.sprite.name);
-                Assert.True(FrameOf(12).Tick.gameObject.activeSelf);
-                Assert.Equal(k + 1, Reg.FreeLevels[11]);    // a new tick is shown once
+                Assert.Equal(k == 1 ? "tick_new" : "tick", FrameOf(3).Tick.sprite.name);
+                Assert.True(FrameOf(3).Tick.gameObject.activeSelf);
+                Assert.Equal(k + 1, Reg.FreeLevels[2]);    // a new tick is shown once
             }
             Assert.False(FrameOf(1).Tick.gameObject.activeSelf);
+            Run("click " + Frame(3), "wait 2");
+            LevelTests.Drag(0, 5, 3, 5, 1);
+            LevelTests.Drag(6, 5, 7, 5, 1);
+            Run("wait 1");
+            Assert.Equal(Loc.GetString("TRY_AGAIN"), Find<Text>("Task2").text);
+            Assert.False(Shown("Star1"));
+            Assert.Equal(4, Reg.FreeLevels[2]);
             Assert.Equal(13, Reg.LevelMax);
-            Assert.Equal(0, Reg.LevelStars[11]);
+            Assert.Equal(0, Reg.LevelStars[2]);
             Assert.Equal(300, Reg.Bank);
             Assert.Equal(0, EngineLoop.ExceptionCount);
         }

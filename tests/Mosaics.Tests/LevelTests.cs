@@ -48,7 +48,7 @@ namespace Mosaics.Tests
         }
 
         // a press on one cell, a drag to the other and a release, as the pointer commands do it
-        static void Drag(int _x1, int _y1, int _x2, int _y2, int _button = 0)
+        internal static void Drag(int _x1, int _y1, int _x2, int _y2, int _button = 0)
         {
             Run(Mouse(_x1, _y1), "press " + _button, Mouse(_x2, _y2), "release " + _button, "wait 0.5");
         }

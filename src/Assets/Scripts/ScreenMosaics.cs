@@ -1043,7 +1043,7 @@ public class ScreenMosaics : MonoBehaviour
         if (Reg.IsFree)
         {
             Reg.FreeLevels[Reg.LevelToLoad - 1] += (CalcStars(_is_fin, _is_cheat) > 0) ? 1 : 0;
-            _window.Init(Reg.FreeLevels[Reg.LevelToLoad - 1]);
+            _window.Init(CalcStars(_is_fin, _is_cheat));
         }
         else
         {
