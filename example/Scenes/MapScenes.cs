@@ -46,6 +46,7 @@ public static class MapScenes
         Camera cam = Host.AddCamera();
         GameObject screen = Host.AddChild(null, "ScreenComix");
         ScreenComix sc = screen.AddComponent<ScreenComix>();
+        screen.AddComponent<BoxCollider2D>();
         SpriteRenderer back = Host.AddSprite(screen, "Back", 0, 0, Host.Blank("comix_back", 1366, 768));
         SpriteRenderer dummy = Host.AddSprite(screen, "Dummy", 0, 0, null);
         TextMesh text = Host.AddChild(screen, "StoryText", 0, -3.2f).AddComponent<TextMesh>();

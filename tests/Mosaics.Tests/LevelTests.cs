@@ -77,6 +77,8 @@ namespace Mosaics.Tests
         public void PlayLevelOneToTheSummaryAndBackToTheMap()
         {
             StartLevel(1);
+            Drag(1, 4, 8, 4);   // under the help window that the level opens
+            Assert.Equal(0, Opened);
             Run("click Close", "wait 1");
             Assert.Equal(100, Screen.GetComponentsInChildren<Cell>().Length);
             Assert.Equal(new[] { 3, 6, 7 }, Screen.GetComponentsInChildren<ColorButton>().Select(b => b.ColorIndex));
