@@ -42,12 +42,14 @@ public static class LevelScene
         cw.sprites = new Sprite[20];
         for (int i = 0; i < cw.sprites.Length; i++) cw.sprites[i] = Host.Blank("wheel" + (i / 5 + 3) + "_" + i % 5, 200, 200);
         string[] parts = { "Base", "Shade", "Rim", "Color", "Glow", "Tick" };
+        Material glow = new Material(Shader.Find("Legacy Shaders/Particles/Additive"));   // a glow's additive material: _TintColor, no _Color
         for (int b = 0; b < 6; b++)
         {
             GameObject button = Host.AddChild(wheel, "ColorButton" + (b + 1));
             button.AddComponent<ColorButton>().Wheel = cw;
             for (int k = 0; k < 4; k++) button.AddComponent<PolygonCollider2D>().enabled = false;
             foreach (string part in parts) Host.AddSprite(button, part, 0, 0, part == "Tick" ? Host.Blank("tick", 40, 40) : null);
+            button.transform.Find("Glow").GetComponent<SpriteRenderer>().sharedMaterial = glow;
         }
 
         GameObject hud = Host.AddChild(screen, "Panel");

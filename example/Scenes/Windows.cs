@@ -81,7 +81,8 @@ public static class Windows
         return root;
     }
 
-    // canvases in order: the root, the pages' tweener, the four pages; texts: title, page label, the pages' texts
+    // canvases in order: the root, the pages' tweener, the four pages; texts: title, page label, the pages' texts;
+    // the UI (title, page label, arrows, close) in a band along the top, which a level's help moves 5 units down
     static GameObject Help()
     {
         GameObject root = Host.AddUI(null, "WindowHelp", 0, 0, 1366, 768);
@@ -91,10 +92,10 @@ public static class Windows
         WHelp wh = root.AddComponent<WHelp>();
         root.AddComponent<Button>().onClick.AddListener(wh.Close);
         GameObject ui = Host.AddChild(root, "UI");
-        Host.AddText(ui, "Title", "", 0, 3.3f);
-        Text pages = Host.AddText(ui, "LabelPages", "", 0, -3.3f, 100);
-        Button left = Host.AddButton(ui, "Left", wh.ShiftLeft, -5.5f, -3.3f, 60);
-        Button right = Host.AddButton(ui, "Right", wh.ShiftRight, 5.5f, -3.3f, 60);
+        Host.AddText(ui, "Title", "", 0, 3.4f);
+        Text pages = Host.AddText(ui, "LabelPages", "", 0, 3f, 100);
+        Button left = Host.AddButton(ui, "Left", wh.ShiftLeft, -5.5f, 3.2f, 60);
+        Button right = Host.AddButton(ui, "Right", wh.ShiftRight, 5.5f, 3.2f, 60);
         Host.AddButton(ui, "Close", wh.Close, 6.2f, 3.3f, 60);
         GameObject tweener = Host.AddUI(root, "Pages", 0, 0, 1366, 768);
         tweener.AddComponent<Canvas>();

@@ -29,6 +29,14 @@ namespace UnityEngine
         public static void RegisterScene(string _name, Action _build) { SceneManager.builders[_name] = _build; }
         public static void RegisterPrefab(string _name, Func<GameObject> _build) { Resources.prefabs[_name] = _build; }
 
+        // the path under Resources that a file's asset was loaded from (null: made in code)
+        public static string ResourcePath(Object _asset)
+        {
+            foreach (KeyValuePair<string, Object> e in Resources.cache)
+                if (ReferenceEquals(e.Value, _asset) && !e.Key.StartsWith("prefab:")) return e.Key.Substring(e.Key.IndexOf(':') + 1);
+            return null;
+        }
+
         public static void SetMouseButton(int _button, bool _down) { mouseWanted[_button] = _down; }
 
         // The keys count as held and just pressed from now until the end of the next frame.
@@ -99,6 +107,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             SceneManager.Reset();
+            Screen.modeFolder = null;
             Resources.prefabs.Clear();
             Resources.cache.Clear();
             buildDepth = assetDepth = 0;

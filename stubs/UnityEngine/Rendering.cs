@@ -4,21 +4,39 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // A shader is known by its name: the legacy additive particle shader (a glow's) has _TintColor, the others _Color.
+    public class Shader : Object
+    {
+        private Shader(string _name) { name = _name; }
+
+        public static Shader Find(string _name) { return new Shader(_name); }
+
+        internal string ColorProperty { get { return name == "Legacy Shaders/Particles/Additive" ? "_TintColor" : "_Color"; } }
+    }
+
     public class Material : Object
     {
         private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        private readonly Shader shader;
 
         internal Material(string _name) { name = _name; }
+
+        public Material(Shader _shader)
+        {
+            name = _shader.name;
+            shader = _shader;
+        }
 
         public Material(Material _source)
         {
             name = _source.name;
+            shader = _source.shader;
             foreach (KeyValuePair<string, Color> c in _source.colors) colors[c.Key] = c.Value;
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
-        public bool HasProperty(string _name) { return _name == "_Color" || _name == "_TintColor"; }
+        public bool HasProperty(string _name) { return _name == (shader == null ? "_Color" : shader.ColorProperty); }
 
         public Color GetColor(string _name) { Color c; return colors.TryGetValue(_name, out c) ? c : Color.white; }
 

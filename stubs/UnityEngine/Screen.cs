@@ -1,4 +1,6 @@
 // Stands in for UnityEngine's Screen, Resolution, Cursor and CursorMode: a 1366x768 display that records what it is asked.
+using System.IO;
+
 namespace UnityEngine
 {
     public struct Resolution
@@ -11,14 +13,35 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1366;
         public static int height { get; private set; } = 768;
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = 1366, height = 768 }; } }
+
+        internal static string modeFolder;
+        private static bool mode;
+
+        // As Unity's player, it starts in the window mode it last had: kept in a small file in the save folder (full screen when there is none).
+        public static bool fullScreen
+        {
+            get
+            {
+                if (modeFolder != Application.persistentDataPath)
+                {
+                    modeFolder = Application.persistentDataPath;
+                    mode = !File.Exists(ModeFile) || File.ReadAllText(ModeFile) != "windowed";
+                }
+                return mode;
+            }
+        }
+
+        private static string ModeFile { get { return Path.Combine(Application.persistentDataPath, "screenmode"); } }
 
         public static void SetResolution(int _width, int _height, bool _fullscreen)
         {
             width = _width;
             height = _height;
-            fullScreen = _fullscreen;
+            modeFolder = Application.persistentDataPath;
+            mode = _fullscreen;
+            Directory.CreateDirectory(modeFolder);
+            File.WriteAllText(ModeFile, _fullscreen ? "fullscreen" : "windowed");
         }
     }
 

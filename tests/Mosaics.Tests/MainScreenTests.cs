@@ -101,6 +101,13 @@ namespace Mosaics.Tests
             Assert.Equal(1, saved.Tileset);
             Assert.True(saved.ExpertMode);
             Assert.Equal(0.3f, saved.VolumeMusic);
+
+            Run("click Settings", "wait 1", "click ToggleFullscreen", "click Continue", "wait 1");
+            Start(dir);
+            Run("wait 1", "click Settings", "wait 1");
+            Assert.False(Find<Toggle>("ToggleFullscreen").isOn);    // the window mode survives a restart
+            Run("click Continue", "wait 1");
+            Assert.False(SaveGameFree.Saver.Load<SaveData>("save0").Fullscreen);
             Assert.Equal(0, EngineLoop.ExceptionCount);
         }
 
