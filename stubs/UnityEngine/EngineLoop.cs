@@ -107,7 +107,7 @@ namespace UnityEngine
             invokes.Clear();
             destroys.Clear();
             SceneManager.Reset();
-            Screen.modeFolder = null;
+            Screen.mode = null;
             Resources.prefabs.Clear();
             Resources.cache.Clear();
             buildDepth = assetDepth = 0;

@@ -15,20 +15,15 @@ namespace UnityEngine
         public static int height { get; private set; } = 768;
         public static Resolution currentResolution { get { return new Resolution { width = 1366, height = 768 }; } }
 
-        internal static string modeFolder;
-        private static bool mode;
+        internal static bool? mode;   // read from the file on first use after a start
 
         // As Unity's player, it starts in the window mode it last had: kept in a small file in the save folder (full screen when there is none).
         public static bool fullScreen
         {
             get
             {
-                if (modeFolder != Application.persistentDataPath)
-                {
-                    modeFolder = Application.persistentDataPath;
-                    mode = !File.Exists(ModeFile) || File.ReadAllText(ModeFile) != "windowed";
-                }
-                return mode;
+                if (mode == null) mode = !File.Exists(ModeFile) || File.ReadAllText(ModeFile) != "windowed";
+                return mode.Value;
             }
         }
 
@@ -38,9 +33,8 @@ namespace UnityEngine
         {
             width = _width;
             height = _height;
-            modeFolder = Application.persistentDataPath;
             mode = _fullscreen;
-            Directory.CreateDirectory(modeFolder);
+            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(ModeFile, _fullscreen ? "fullscreen" : "windowed");
         }
     }
