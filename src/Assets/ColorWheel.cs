@@ -50,7 +50,7 @@ public class ColorWheel : MonoBehaviour
     {
         if (NoRotate > 0)
             return false;
-        if (angle_next == -_button_id * angle_step || angle_next == 360 + _button_id * angle_step)
+        if (angle_next == -_button_id * angle_step || angle_next == 360 - _button_id * angle_step)
             return false;
         angle_next = -_button_id * angle_step;
 		if (angle_next == angle_step - 360)
@@ -108,5 +108,5 @@ public class ColorWheel : MonoBehaviour
             buttons[i].SetGlow(false);
     }
 
-    void WaitRotate(int _norotate){ NoRotate = _norotate; }
+    void WaitRotate(float _norotate){ NoRotate = Mathf.RoundToInt(_norotate); }
 }

@@ -68,6 +68,7 @@ public class MistakeCounter : MonoBehaviour
     public void Restart()
     {
         MistakeCount = 0;
+        GameOver = false;
         foreach (SpriteRenderer s in Mistakes)
             s.sprite = Frames[0];
     }

@@ -27,16 +27,16 @@ public class Pet : MonoBehaviour
 
     public void Blink()
     {
+        if (!Body[IdEyelids].gameObject.activeSelf) Body[IdEyelids].material.color = new Color(1, 1, 1, 0);
         Body[IdEyelids].gameObject.SetActive(true);
-        Body[IdEyelids].material.color = new Color(1, 1, 1, 0);
         float a = (Body[IdEyelids].material.color.a == 0) ? 1 : 0;
         iTween.ColorTo(Body[IdEyelids].gameObject, iTween.Hash("a", a, "time", 0.35f, "delay", (a == 0) ? 0 : 3 + Random.Range(0, 3), "easetype", iTween.EaseType.easeInOutSine, "oncomplete", "Blink", "oncompletetarget", gameObject));
     }
 
     public void Talk()
     {
+        if (!Body[IdMouth].gameObject.activeSelf) Body[IdMouth].material.color = new Color(1, 1, 1, 0);
         Body[IdMouth].gameObject.SetActive(true);
-        Body[IdMouth].material.color = new Color(1, 1, 1, 0);
         float a = (Body[IdMouth].material.color.a == 0) ? 1 : 0;
         iTween.ColorTo(Body[IdMouth].gameObject, iTween.Hash("a", a, "time", 0.5f, "delay", (a == 0) ? 0.75f : 7+ Random.Range(0, 4), "easetype", iTween.EaseType.easeInOutSine, "oncomplete", "Talk", "oncompletetarget", gameObject));
     }
@@ -45,7 +45,7 @@ public class Pet : MonoBehaviour
     {
         float x = 1, y = 1;
         float dx = Reg.MousePos.x - Body[IdEyes].transform.position.x;
-        float dy = Reg.MousePos.y + Body[IdEyes].transform.position.y;
+        float dy = Reg.MousePos.y - Body[IdEyes].transform.position.y;
         float abs_x = (dx > 0) ? 1 : -1;
         float abs_y = (dy > 0) ? 1 : -1;
         dx = Mathf.Abs(dx);

@@ -138,6 +138,7 @@ namespace UnityEngine
         public static float Clamp01(float _v) { return Clamp(_v, 0f, 1f); }
         public static float Min(float _a, float _b) { return _a < _b ? _a : _b; }
         public static int Min(int _a, int _b) { return _a < _b ? _a : _b; }
+        public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
     }
 
     public static class Random

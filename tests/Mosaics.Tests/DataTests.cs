@@ -1,4 +1,5 @@
 // Reads every shipped data file through Config and Loc.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,6 +40,8 @@ namespace Mosaics.Tests
                 + "CONFIRM_RESTART CONFIRM_QUIT GAME_PAUSED GIVE_ME_A_MONEY ITEM_IS COMPLETE_COLOR COMPLETE_LEVEL BONUS_HAMMER BONUS_AREA LEVEL_NOT_AVAILABLE CHOOSE_LEVEL FREE_LOCKED FREE_INFO TASK_0 TASK_1 TASK_2").Split(' ').ToList();
             for (int p = 1; p <= 4; p++) ids.AddRange(Enumerable.Range(1, new[] { 6, 7, 4, 5 }[p - 1]).Select(_i => "HELP_" + p + "_" + _i));
             ids.AddRange(Enumerable.Range(1, 120).Select(_i => "RESULT_" + _i).Concat(Enumerable.Range(1, 10).Select(_i => "CATCH" + _i)));
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");     // a comma for the decimal point
             for (int c = 1; c <= 6; c++)
             {
                 Strips = null;
@@ -53,6 +56,8 @@ namespace Mosaics.Tests
                 ids.Add("AFTER_COMICS_" + c);
                 ids.AddRange(Enumerable.Range(1, Strips.Length).Select(_i => "COMICS_" + c + "_" + _i));
             }
+            CultureInfo.CurrentCulture = culture;
+            Assert.Contains(0.8f, Animations.SelectMany(_a => _a).Select(_a => _a.alpha));
 
             Loc.StringId = null; Loc.StringTxt = null;
             Assert.Equal("", string.Join(" ", ids.Where(_id => Loc.GetString(_id) == "")));

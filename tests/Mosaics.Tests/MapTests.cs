@@ -109,6 +109,8 @@ namespace Mosaics.Tests
             Assert.Equal(0.8f, Find<SpriteRenderer>("back3").color.a, 2);
             Assert.False(Shown("Next"));
             Assert.Equal(next, Host.Find("Close").transform.position);
+            Run("click ScreenComix", "wait 2");
+            Assert.Equal(Loc.GetString("COMICS_1_3"), Says("StoryText"));
             Run("click Close", "wait 2");
             Assert.True(Loaded("ScreenMap"));
             Assert.Equal(0, EngineLoop.ExceptionCount);

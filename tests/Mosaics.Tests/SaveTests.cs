@@ -10,6 +10,9 @@ namespace Mosaics.Tests
         public void SavedProgressIsRestoredAsTheCurrentProfile()
         {
             Application.persistentDataPath = Directory.CreateTempSubdirectory("mosaics").FullName;
+            Reg.PlayerName = "Cheater";     // a name set before, with no profile saved
+            Assert.False(Reg.GetCurrentPlayerData());
+
             Reg.PlayerNum = 0;
             Reg.PlayerData = new SaveData(3, "Anna");
             Reg.LevelMax = 7;

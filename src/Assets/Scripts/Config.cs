@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 public class Config : MonoBehaviour
 {
@@ -79,7 +80,7 @@ public class Config : MonoBehaviour
                 {
                     images[j].x = int.Parse(locations[j].Attributes.GetNamedItem("x").InnerText);
                     images[j].y = int.Parse(locations[j].Attributes.GetNamedItem("y").InnerText);
-                    images[j].angle = float.Parse(locations[j].Attributes.GetNamedItem("angle").InnerText);
+                    images[j].angle = float.Parse(locations[j].Attributes.GetNamedItem("angle").InnerText, CultureInfo.InvariantCulture);
                     images[j].name = xmlNodes[i].Attributes.GetNamedItem("string").InnerText + ".png";
                 }
                 Decorations[i] = images;
@@ -215,7 +216,7 @@ public class Config : MonoBehaviour
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.LoadXml(File.OpenText(Application.streamingAssetsPath + "/xml/comics/comics" + _num + ".xml").ReadToEnd());
+            xmlDoc.LoadXml(File.ReadAllText(Application.streamingAssetsPath + "/xml/comics/comics" + _num + ".xml"));
             XmlNodeList xmlNodes = xmlDoc.GetElementsByTagName("strip");
             Strips = new ImportedObject[xmlNodes.Count][];
             for (int i = 0; i < xmlNodes.Count; i++)
@@ -266,6 +267,6 @@ public class Config : MonoBehaviour
 
         private static float NormalizeFloatAttr(XmlNode _node)
         {
-        return _node != null && !float.IsNaN(float.Parse(_node.InnerText)) ? float.Parse(_node.InnerText) : float.PositiveInfinity;
+        return _node != null && !float.IsNaN(float.Parse(_node.InnerText, CultureInfo.InvariantCulture)) ? float.Parse(_node.InnerText, CultureInfo.InvariantCulture) : float.PositiveInfinity;
     }
 }

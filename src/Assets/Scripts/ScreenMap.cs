@@ -180,8 +180,8 @@ public class ScreenMap : ScreenBase {
 	}
 	
 	// blend function
-	private void SetBank(int _value) {
-		Bank.text = _value.ToString();
+	private void SetBank(float _value) {
+		Bank.text = Mathf.RoundToInt(_value).ToString();
 	}
 
 	// Screen open functions

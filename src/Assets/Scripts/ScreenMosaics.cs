@@ -501,8 +501,7 @@ public class ScreenMosaics : MonoBehaviour
 
             if (Reg.ChainLength == 0)
             {
-                chain[0].SetActive(false);
-                chain[1].SetActive(false);
+                HideChain();
             }
             else if (Reg.ChainLength > 0)
             {
@@ -806,9 +805,9 @@ public class ScreenMosaics : MonoBehaviour
         Message(_src.x, _src.y, Reg.CoinsInc.ToString(), true, FlyingMessage.Size.Nrm);
     }
 
-    private void SetCoins(int _value)
+    private void SetCoins(float _value)
     {
-        coinsLabel.text = _value.ToString();
+        coinsLabel.text = Mathf.RoundToInt(_value).ToString();
     }
 //-----------------------------------------------------------------------------------------------
     private void BuffEye()

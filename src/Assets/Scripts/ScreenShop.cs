@@ -116,8 +116,8 @@ public class ScreenShop : ScreenBase {
 	}
 	
 	// blend function
-	private void SetBank(int _value) {
-		Bank.text = _value.ToString();
+	private void SetBank(float _value) {
+		Bank.text = Mathf.RoundToInt(_value).ToString();
 	}
 	
 
@@ -214,16 +214,16 @@ public class ScreenShop : ScreenBase {
 		// write val
 		Reg.UpDecors[_num_decor] = 1;
 		
-		// activate sprite
-		SpriteRenderer target = Decorations[_num_decor][0];
-
-		target.material.color = new Color(1,1,1,0);
-		target.transform.localScale = new Vector2(0.5f,0.5f);
-		target.gameObject.SetActive(true);
-		iTween.ColorTo(target.gameObject, iTween.Hash( "a",1f , "time",0.5f, "easetype",iTween.EaseType.easeInOutSine ));
-		iTween.ScaleTo(target.gameObject, iTween.Hash( "scale", new Vector3(1,1,0), "time",1.2f, "easetype",iTween.EaseType.easeOutElastic ));
-		
-		ParticlesFire(target);
+		// activate sprites
+		foreach (SpriteRenderer target in Decorations[_num_decor]) {
+			target.material.color = new Color(1,1,1,0);
+			target.transform.localScale = new Vector2(0.5f,0.5f);
+			target.gameObject.SetActive(true);
+			iTween.ColorTo(target.gameObject, iTween.Hash( "a",1f , "time",0.5f, "easetype",iTween.EaseType.easeInOutSine ));
+			iTween.ScaleTo(target.gameObject, iTween.Hash( "scale", new Vector3(1,1,0), "time",1.2f, "easetype",iTween.EaseType.easeOutElastic ));
+			
+			ParticlesFire(target);
+		}
 		
 		UpdateAll();
 	}

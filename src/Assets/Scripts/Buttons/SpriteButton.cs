@@ -82,6 +82,6 @@ public class SpriteButton : MonoBehaviour
         if (!pressed) return;
         pressed = false;
         ShowSprite();
-        Action();
+        if (over) Action();
     }
 }

@@ -208,6 +208,7 @@ public class Reg : MonoBehaviour
     {
         Saver.InitializeDefault();
         CheckExistentSaves();
+        PlayerName = null;
         
         int id = 0;
         for (int i = 0; i < CountProfiles; i++) {            

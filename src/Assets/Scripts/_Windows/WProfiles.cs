@@ -157,6 +157,12 @@ public class WProfiles : WBase
 	{
 	}
 
+	void OnDestroy ()
+	{
+		SaveGameFree.Saver.OnSaved -= Saver_OnSaved;
+		SaveGameFree.Saver.OnLoaded -= Saver_OnLoaded;
+	}
+
 	protected override void Init()
 	{
 		Text[] texts = gameObject.GetComponentsInChildren<Text> ();

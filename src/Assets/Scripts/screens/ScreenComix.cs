@@ -133,7 +133,8 @@ public class ScreenComix : ScreenBase
                             iTween.ValueTo(an_spr.gameObject, iTween.Hash(
                                 "from", an_spr.color.a,
                                 "to", an.alpha,
-                                "time", Reg.BlendDuration,
+                                "time", an.duration,
+                                "delay", an.start_time,
                                 "easetype", iTween.EaseType.linear,
                                 "onupdatetarget", this.gameObject,
                                 "onupdate", new Action<float>((float _alpha) =>
@@ -181,7 +182,7 @@ public class ScreenComix : ScreenBase
 
     private void OnMouseDown()
     {
-        Next();
+        if (CurrentStrip < ComixStrips.Length) Next();
     }
 
     private void Next()

@@ -34,6 +34,9 @@ public class ScreenHelp : ScreenBase
     protected override void Start()
     {
         LabelTitle.text = Loc.GetString("HELP");
+        LevelIcons = Reg.CachedIcons;
+        Pages = new List<List<SpriteButtonFrame>>();
+        Pages.Add(PlacePage(0));
         base.Start();
     }
 
