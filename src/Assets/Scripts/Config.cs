@@ -143,7 +143,7 @@ public class Config : MonoBehaviour
                 for (int j = 0; j < raw.Length; j++)
                 {
                     int temp;
-                    if (Int32.TryParse(raw[j].ToString(), out temp))
+                    if (Int32.TryParse(raw[j], out temp))
                     {
                         Matrix[j, i] = temp - 1;
 

@@ -33,7 +33,7 @@ public class ScreenMap : ScreenBase {
 			
 			ImportedObject obj = Config.Points[i];
 			
-			Points[i] = (i==0) ? OriginalPoint : Instantiate(OriginalPoint, transform) as ButtonMapPoint;
+			Points[i] = (i==0) ? OriginalPoint : Instantiate(OriginalPoint, transform);
 			Points[i].SetStars(Reg.LevelStars[i]);
 			Points[i].transform.position = Reg.UnityPos(obj.x + Points[i].Width*50f, obj.y + Points[i].Height*50f);
 			Points[i].Num = i+1;

@@ -254,7 +254,7 @@ public class ScreenMosaics : MonoBehaviour
     {
         Hidden = false;
         ShowGroup = GetComponentsInChildren<Renderer>();
-        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", Reg.BlendDuration * 1f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlpha"));
+        iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", Reg.BlendDuration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlpha"));
     }
 
     private void HideCellsField(float _delay, bool _update = true)

@@ -53,7 +53,7 @@ public class ScreenShop : ScreenBase {
 				
 				ImportedObject obj = Config.Decorations[i][j];
 				
-				SpriteRenderer parent = (i==0 && j==0) ? OriginalDecor : Instantiate(OriginalDecor, transform) as SpriteRenderer;
+				SpriteRenderer parent = (i==0 && j==0) ? OriginalDecor : Instantiate(OriginalDecor, transform);
 				
 				parent.sprite = dictSprites[obj.name];
 				
@@ -88,7 +88,7 @@ public class ScreenShop : ScreenBase {
 		
 		int price = (Reg.UpBuffs[num]<2) ? Config.Upgrades[num].price[Reg.UpBuffs[num]+1] : -1;
 		
-		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform) as WUpgradePopup;
+		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform);
 		window.Setup( gameObject, true, num, price );
 	}
 	
@@ -97,7 +97,7 @@ public class ScreenShop : ScreenBase {
 		
 		int num = int.Parse(_num_decor);
 		
-		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform) as WUpgradePopup;
+		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform);
 		window.Setup( gameObject, false, num, Config.Upgrades[num+4].price[1] );
 	}
 

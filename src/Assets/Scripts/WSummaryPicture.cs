@@ -30,7 +30,7 @@ public class WSummaryPicture : MonoBehaviour
 					if (x == 0 && y == 0)
 						cell = CellBase;
 					else
-						cell = Instantiate(CellBase, gameObject.transform) as Image;
+						cell = Instantiate(CellBase, gameObject.transform);
 					
 					cell.gameObject.SetActive(true);
 

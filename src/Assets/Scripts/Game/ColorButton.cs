@@ -166,7 +166,7 @@ public class ColorButton : MonoBehaviour
     }
 
     private void SetTick() { // set angle to make a horizontal tick always
-        if (Tick != null) Tick.transform.eulerAngles = transform.parent.transform.parent.transform.eulerAngles;
+        if (Tick != null) Tick.transform.eulerAngles = transform.parent.parent.eulerAngles;
     }
 
 }

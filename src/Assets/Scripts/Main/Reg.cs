@@ -166,8 +166,8 @@ public class Reg : MonoBehaviour
         CachedTrophies = Resources.LoadAll<Sprite>("trophy");
         SndClick = Resources.Load<AudioClip>("snd_click");
 
-        AudioSound = GameObject.Instantiate(Resources.Load<AudioSource>("AudioSource")) as AudioSource;
-        AudioMusic = GameObject.Instantiate(Resources.Load<AudioSource>("AudioSource")) as AudioSource;
+        AudioSound = GameObject.Instantiate(Resources.Load<AudioSource>("AudioSource"));
+        AudioMusic = GameObject.Instantiate(Resources.Load<AudioSource>("AudioSource"));
         AudioMusic.GetComponent<AudioListener>().enabled = true;
 
         AudioSound.name = "AudioSound";
