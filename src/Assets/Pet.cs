@@ -46,8 +46,8 @@ public class Pet : MonoBehaviour
         float x = 1, y = 1;
         float dx = Reg.MousePos.x - Body[IdEyes].transform.position.x;
         float dy = Reg.MousePos.y - Body[IdEyes].transform.position.y;
-        float abs_x = (dx > 0) ? 1 : -1;
-        float abs_y = (dy > 0) ? 1 : -1;
+        float sign_x = (dx > 0) ? 1 : -1;
+        float sign_y = (dy > 0) ? 1 : -1;
         dx = Mathf.Abs(dx);
         dy = Mathf.Abs(dy);
         if (dx == 0)
@@ -55,18 +55,18 @@ public class Pet : MonoBehaviour
         if (dx > dy)
         {
             dy = dy / dx;
-            dx = abs_x * x * (dx / 300);
-            if (Mathf.Abs(dx) > x) dx = abs_x * x;
+            dx = sign_x * x * (dx / 300);
+            if (Mathf.Abs(dx) > x) dx = sign_x * x;
             dy = dy * Mathf.Abs(dx);
-            if (Mathf.Abs(dy) > y) dy = abs_y * y;
+            if (Mathf.Abs(dy) > y) dy = sign_y * y;
         }
         else
         {
             dx = dx / dy;
-            dy = abs_y * y * (dy / 300);
-            if (Mathf.Abs(dy) > y) dy = abs_y * y;
+            dy = sign_y * y * (dy / 300);
+            if (Mathf.Abs(dy) > y) dy = sign_y * y;
             dx = dx * Mathf.Abs(dy);
-            if (Mathf.Abs(dx) > x) dx = abs_x * x;
+            if (Mathf.Abs(dx) > x) dx = sign_x * x;
         }
         Body[IdEyes].transform.position = new Vector2(transform.position.x + dx, transform.position.y + dy);
     }

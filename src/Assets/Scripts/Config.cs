@@ -238,21 +238,21 @@ public class Config : MonoBehaviour
             for (int i = 0; i < xmlNodes.Count; i++)
             {
                 XmlNodeList contents = xmlNodes[i].ChildNodes;
-                ImportedAnimation[] imans = new ImportedAnimation[contents.Count];
+                ImportedAnimation[] steps = new ImportedAnimation[contents.Count];
                 for (int j = 0; j < contents.Count; j++)
                 {
-                    imans[j].id = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("id"));
-                    imans[j].from = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("from"));
-                    imans[j].type = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("type"));
-                    imans[j].start_time = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("start_time"));
-                    imans[j].duration = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("duration"));
-                    imans[j].x = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("x"));
-                    imans[j].y = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("y"));
-                    imans[j].angle = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("angle"));
-                    imans[j].alpha = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("alpha"));
-                    imans[j].scale = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("scale"));
+                    steps[j].id = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("id"));
+                    steps[j].from = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("from"));
+                    steps[j].type = NormalizeStringAttr(contents[j].Attributes.GetNamedItem("type"));
+                    steps[j].start_time = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("start_time"));
+                    steps[j].duration = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("duration"));
+                    steps[j].x = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("x"));
+                    steps[j].y = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("y"));
+                    steps[j].angle = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("angle"));
+                    steps[j].alpha = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("alpha"));
+                    steps[j].scale = NormalizeFloatAttr(contents[j].Attributes.GetNamedItem("scale"));
                 }
-                Animations[i] = imans;
+                Animations[i] = steps;
             }
         }
         catch (Exception e)

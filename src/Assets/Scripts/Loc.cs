@@ -14,8 +14,8 @@ public class Loc : MonoBehaviour
         if (StringTxt != null) { return; }
         string fileName = "locales/strings.txt";
         string path = Path.Combine(Application.streamingAssetsPath, fileName);
-        string dataAsJson = File.ReadAllText(path, Encoding.UTF8);
-        LocStrings = dataAsJson.Split('\n');
+        string text = File.ReadAllText(path, Encoding.UTF8);
+        LocStrings = text.Split('\n');
         StringId = new List<string>();
         StringTxt = new List<string>();
         for (int i = 0; i < LocStrings.Length; i++)

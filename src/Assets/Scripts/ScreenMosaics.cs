@@ -95,10 +95,10 @@ public class ScreenMosaics : MonoBehaviour
         CounterCells = CounterCoins = CounterHints = CounterMists = 0;
         SetCoins(CounterCoins);
 
-        int z1 = Reg.Matrix_X / 5;
-        int z2 = Reg.Matrix_Y / 5;
-        Reg.CellsOffX = Reg.CellsStartX + Reg.CellSize * 2.5f * (4 - z1);
-        Reg.CellsOffY = Reg.CellsStartY - Reg.CellSize * 2.5f * (3 - z2);
+        int blocks_x = Reg.Matrix_X / 5;
+        int blocks_y = Reg.Matrix_Y / 5;
+        Reg.CellsOffX = Reg.CellsStartX + Reg.CellSize * 2.5f * (4 - blocks_x);
+        Reg.CellsOffY = Reg.CellsStartY - Reg.CellSize * 2.5f * (3 - blocks_y);
         LevelCreate();
 
         Wheel.Init();
@@ -153,25 +153,25 @@ public class ScreenMosaics : MonoBehaviour
         Frames[10].transform.position = new Vector3(Reg.CellsOffX - Reg.CellSize / 2, Reg.CellsOffY + Reg.CellSize / 2);
         Frames[11].transform.position = new Vector3(Reg.CellsOffX - Reg.CellSize / 2, Reg.CellsOffY + Reg.CellSize / 2);
 
-        for (int i = 0; i < z1; i++)
+        for (int i = 0; i < blocks_x; i++)
         {
             Instantiate(Frames[10], CellsField.transform).transform.position = new Vector2(Frames[10].transform.position.x + (i + 1) * 2, Frames[10].transform.position.y);
-            if (i != z1 - 1)
+            if (i != blocks_x - 1)
             {
                 SpriteRenderer sr = Instantiate(Frames[12], CellsField.transform);
                 sr.transform.position = new Vector2(Frames[10].transform.position.x + (i + 1) * 2, Frames[10].transform.position.y);
-                sr.transform.localScale = new Vector2(0.04f, z2 * 5);
+                sr.transform.localScale = new Vector2(0.04f, blocks_y * 5);
             }
         }
 
-        for (int i = 0; i < z2; i++)
+        for (int i = 0; i < blocks_y; i++)
         {
             Instantiate(Frames[11], CellsField.transform).transform.position = new Vector2(Frames[10].transform.position.x, Frames[10].transform.position.y - (i + 1) * 2);
-            if (i != z2 - 1)
+            if (i != blocks_y - 1)
             {
                 SpriteRenderer sr = Instantiate(Frames[13], CellsField.transform);
                 sr.transform.position = new Vector2(Frames[10].transform.position.x, Frames[10].transform.position.y - (i + 1) * 2);
-                sr.transform.localScale = new Vector2(z1 * 5, 0.04f);
+                sr.transform.localScale = new Vector2(blocks_x * 5, 0.04f);
             }
         }
 
@@ -257,20 +257,20 @@ public class ScreenMosaics : MonoBehaviour
         iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1, "time", Reg.BlendDuration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlpha"));
     }
 
-    private void HideCellsField(float _delay, bool _update = true)
+    private void HideCellsField(float _duration, bool _update = true)
     {
         if (HiddenCellsField) return;
         HiddenCellsField = true;
         if (_update) ShowGroup = CellsField.GetComponentsInChildren<Renderer>();
-        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _delay, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlphaFirst", "oncomplete", new System.Action<int>((x) => { CellsField.SetActive(false); return; })));
+        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _duration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlphaFirst", "oncomplete", new System.Action<int>((x) => { CellsField.SetActive(false); return; })));
     }
 
-    private void Hide(float _delay, bool _update = true)
+    private void Hide(float _duration, bool _update = true)
     {
         if (Hidden) return;
         Hidden = true;
         if (_update) ShowGroup = GetComponentsInChildren<Renderer>();
-        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _delay, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlpha"));
+        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _duration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlpha"));
     }
 
     private void SetAlpha(float _alpha)

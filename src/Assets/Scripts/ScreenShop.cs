@@ -53,16 +53,16 @@ public class ScreenShop : ScreenBase {
 				
 				ImportedObject obj = Config.Decorations[i][j];
 				
-				SpriteRenderer parent = (i==0 && j==0) ? OriginalDecor : Instantiate(OriginalDecor, transform);
+				SpriteRenderer decor = (i==0 && j==0) ? OriginalDecor : Instantiate(OriginalDecor, transform);
 				
-				parent.sprite = dictSprites[obj.name];
+				decor.sprite = dictSprites[obj.name];
 				
-				parent.transform.position = Reg.UnityPos(obj.x + parent.bounds.size.x*parent.sprite.pixelsPerUnit*0.5f, obj.y + parent.bounds.size.y*parent.sprite.pixelsPerUnit*0.5f);
-				parent.sortingOrder = OriginalDecor.sortingOrder + i;
-				parent.name = obj.name;
-				parent.gameObject.SetActive(Reg.UpDecors[i] == 1);
+				decor.transform.position = Reg.UnityPos(obj.x + decor.bounds.size.x*decor.sprite.pixelsPerUnit*0.5f, obj.y + decor.bounds.size.y*decor.sprite.pixelsPerUnit*0.5f);
+				decor.sortingOrder = OriginalDecor.sortingOrder + i;
+				decor.name = obj.name;
+				decor.gameObject.SetActive(Reg.UpDecors[i] == 1);
 				
-				Decorations[i][j] = parent;
+				Decorations[i][j] = decor;
 			}
 		}
 		

@@ -24,8 +24,8 @@ public class ColorButton : MonoBehaviour
 
     private float base_color = 0.4f; // base background color
 
-    private delegate void fooUpdate();
-    private fooUpdate CheckUpdate = () => { };
+    private delegate void UpdateAction();
+    private UpdateAction CheckUpdate = () => { };
 
 
     // ------------------------------

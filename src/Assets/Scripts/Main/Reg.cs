@@ -121,10 +121,10 @@ public class Reg : MonoBehaviour
 
     public static string IsComixNext(string _scene_name) { // check comix after map
         if (_scene_name == "ScreenMap") { // except Task screen
-            int tmp = Config.Tasks[Reg.LevelMax - 1].comix; // task comix
-            if (tmp != 0 && Comixes[tmp] == 0) { // if it was not played
-                Comixes[tmp] = 1; // play a comix
-                ComixCurrent = tmp;
+            int comix = Config.Tasks[Reg.LevelMax - 1].comix; // task comix
+            if (comix != 0 && Comixes[comix] == 0) { // if it was not played
+                Comixes[comix] = 1; // play a comix
+                ComixCurrent = comix;
                 ComixAfter = _scene_name; // ... and then go there
                 return "ScreenComix";
             }
@@ -133,10 +133,10 @@ public class Reg : MonoBehaviour
     }
 
     public static string IsStoryNext() { // check story message after comix
-        int tmp = Config.Tasks[LevelMax - 1].comix; // task comix
-        if (tmp != 0 && Comixes[tmp] == 1) { // if it was played, but no story was shown
-            Comixes[tmp] = 2; // now there is no story
-            return Loc.GetString("AFTER_COMICS_"+tmp);
+        int comix = Config.Tasks[LevelMax - 1].comix; // task comix
+        if (comix != 0 && Comixes[comix] == 1) { // if it was played, but no story was shown
+            Comixes[comix] = 2; // now there is no story
+            return Loc.GetString("AFTER_COMICS_"+comix);
         }
         return null;
     }

@@ -123,13 +123,13 @@ public class ScreenBase : MonoBehaviour
         ShowGroup = new List<Renderer>();
         ColliderGroup = new List<Collider2D>();
         List<GameObject> ObjectsList = new List<GameObject>();
-        List<Renderer> SecondGroup = new List<Renderer>();
+        List<Renderer> RendererList = new List<Renderer>();
         List<Collider2D> ColliderList = new List<Collider2D>();
         SceneManager.GetActiveScene().GetRootGameObjects(ObjectsList);
         foreach (GameObject ob in ObjectsList)
         {
-            ob.GetComponentsInChildren<Renderer>(SecondGroup);
-            ShowGroup.AddRange(SecondGroup);
+            ob.GetComponentsInChildren<Renderer>(RendererList);
+            ShowGroup.AddRange(RendererList);
             ob.GetComponentsInChildren<Collider2D>(ColliderList);
             ColliderGroup.AddRange(ColliderList);
         }
