@@ -164,7 +164,7 @@ public class Config : MonoBehaviour
     public static void CounterCoinsMax()
     {
         int sum = 0;
-        for (int i = 0; i < 120; i++)
+        for (int i = 0; i < Reg.LevelsTotal; i++)
         {
             sum += CounterCoinsOnLevel(i + 1);
         }
@@ -198,7 +198,7 @@ public class Config : MonoBehaviour
             {
                 if (bricks[index++] == 1)
                 {
-                    count += 10;
+                    count += Reg.CoinsInc;
                 }
             }
         }

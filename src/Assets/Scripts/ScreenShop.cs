@@ -86,7 +86,7 @@ public class ScreenShop : ScreenBase {
 		
 		int num = int.Parse(_num_bonus);
 		
-		int price = (Reg.UpBuffs[num]<2) ? Config.Upgrades[num].price[Reg.UpBuffs[num]+1] : -1;
+		int price = (Reg.UpBuffs[num]<NumBuffUpgrades) ? Config.Upgrades[num].price[Reg.UpBuffs[num]+1] : -1;
 		
 		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform);
 		window.Setup( gameObject, true, num, price );
@@ -98,7 +98,7 @@ public class ScreenShop : ScreenBase {
 		int num = int.Parse(_num_decor);
 		
 		WUpgradePopup window = Instantiate(Reg.WindowUpgradeCached, this.transform);
-		window.Setup( gameObject, false, num, Config.Upgrades[num+4].price[1] );
+		window.Setup( gameObject, false, num, Config.Upgrades[num+NumBuffs].price[1] );
 	}
 
 
@@ -148,7 +148,7 @@ public class ScreenShop : ScreenBase {
 		// buffs invocators
 		for (int b = 0; b < NumInQuad; b++) {
 			
-			int price = Config.Upgrades[_num_quad*NumInQuad + b + NumInQuad].price[1];
+			int price = Config.Upgrades[_num_quad*NumInQuad + b + NumBuffs].price[1];
 			
 			if (Reg.UpDecors[_num_quad*NumInQuad + b] == 1) DecorBuffs[b].SetIcon(ExtraIcon.Type.Tick);
 			else {
@@ -163,7 +163,7 @@ public class ScreenShop : ScreenBase {
 	private void SetBuffs() {
 		
 		// buffs indicators
-		for (int b = 0; b < NumInQuad; b++) {
+		for (int b = 0; b < NumBuffs; b++) {
 			
 			// sprite[]
 			for (int s = 0; s < BonusBuffs[b].sprites.Length; s++) {
@@ -181,11 +181,11 @@ public class ScreenShop : ScreenBase {
 	private void UpdateBuffs() {
 		
 		// buffs invocators
-		for (int b = 0; b < NumInQuad; b++) {
+		for (int b = 0; b < NumBuffs; b++) {
 			
-			int price = (Reg.UpBuffs[b]<2) ? Config.Upgrades[b].price[Reg.UpBuffs[b]+1] : -1;
+			int price = (Reg.UpBuffs[b]<NumBuffUpgrades) ? Config.Upgrades[b].price[Reg.UpBuffs[b]+1] : -1;
 			
-			if (Reg.UpBuffs[b] >= 2) BonusBuffs[b].SetIcon(ExtraIcon.Type.Tick);
+			if (Reg.UpBuffs[b] >= NumBuffUpgrades) BonusBuffs[b].SetIcon(ExtraIcon.Type.Tick);
 			else {
 				if (price <= Reg.Bank) BonusBuffs[b].SetIcon(ExtraIcon.Type.Plus);
 				else BonusBuffs[b].SetIcon(ExtraIcon.Type.Hidden);
@@ -208,7 +208,7 @@ public class ScreenShop : ScreenBase {
 	void BuyDecor(int _num_decor) {
 		
 		// pay for decoration
-		int price = Config.Upgrades[_num_decor+4].price[1];
+		int price = Config.Upgrades[_num_decor+NumBuffs].price[1];
 		Reg.Bank -= price;
 		
 		// write val
@@ -241,11 +241,11 @@ public class ScreenShop : ScreenBase {
 		get {
 			
 			for (int i = 0; i < Reg.UpDecors.Length; i++) {
-				if(Reg.UpDecors[i] == 0) return i/4;
+				if(Reg.UpDecors[i] == 0) return i/NumInQuad;
 			}
 			
 			// return the last quad if all decorations are installed
-			return (Reg.UpDecors.Length - 1 )/4;
+			return (Reg.UpDecors.Length - 1 )/NumInQuad;
 		}
 	}
 	
