@@ -262,7 +262,7 @@ public class ScreenMosaics : MonoBehaviour
         if (HiddenCellsField) return;
         HiddenCellsField = true;
         if (_update) ShowGroup = CellsField.GetComponentsInChildren<Renderer>();
-        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _duration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlphaFirst", "oncomplete", new System.Action<int>((x) => { CellsField.SetActive(false); return; })));
+        iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", _duration, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "SetAlphaFirst", "oncomplete", new System.Action<int>((x) => { CellsField.SetActive(false); })));
     }
 
     private void Hide(float _duration, bool _update = true)
@@ -1093,13 +1093,9 @@ public class ScreenMosaics : MonoBehaviour
             else
             {
                 SetMarkersActive(true);
-                Transform t1 = Markers[2].transform;
-                Vector3 p1 = new Vector3(Reg.CellsOffX + Reg.CellSize * (Reg.MousePoint.x - 0.5f), Reg.CellsOffY + 0.5f * Reg.CellSize, 1);
-                (Markers[4].transform.position, t1.position) = (p1, p1);
+                Markers[2].transform.position = Markers[4].transform.position = new Vector3(Reg.CellsOffX + Reg.CellSize * (Reg.MousePoint.x - 0.5f), Reg.CellsOffY + 0.5f * Reg.CellSize, 1);
 
-                Transform t2 = Markers[3].transform;
-                Vector3 p2 = new Vector3(Reg.CellsOffX - 0.5f * Reg.CellSize, Reg.CellsOffY - Reg.CellSize * (Reg.MousePoint.y - 0.5f), 1);
-                (Markers[5].transform.position, t2.position) = (p2, p2);
+                Markers[3].transform.position = Markers[5].transform.position = new Vector3(Reg.CellsOffX - 0.5f * Reg.CellSize, Reg.CellsOffY - Reg.CellSize * (Reg.MousePoint.y - 0.5f), 1);
                 Markers[6].transform.position = new Vector3(Reg.CellsOffX + Reg.CellSize * (Reg.MousePoint.x - 0.5f), Reg.CellsOffY - Reg.CellSize * (Reg.MousePoint.y + 0.5f), 1);
             }
         }

@@ -21,7 +21,6 @@ public class ScreenComix : ScreenBase
 
     private Sprite[] ComixData;
     private SpriteRenderer[][] ComixStrips;
-    private Sprite tmp_sprite;
     private int CurrentStrip;
 
     protected override void Start()
@@ -48,16 +47,17 @@ public class ScreenComix : ScreenBase
         for (int i = 0; i < strip.Length; i++)
         {
             ImportedObject o = strip[i];
-            AtlasSpr.TryGetValue(o.path, out tmp_sprite);
-            if (tmp_sprite == null)
+            Sprite sprite;
+            AtlasSpr.TryGetValue(o.path, out sprite);
+            if (sprite == null)
             {
-                tmp_sprite = Resources.Load<Sprite>(o.path.Split('.')[0]);
+                sprite = Resources.Load<Sprite>(o.path.Split('.')[0]);
             }
-            if (tmp_sprite != null)
+            if (sprite != null)
             {
                 SpriteRenderer rend = Instantiate(Dummy, transform);
                 rend.transform.position = Reg.UnityPos(o.x, o.y);
-                rend.sprite = tmp_sprite;
+                rend.sprite = sprite;
                 rend.name = o.name;
                 rend.sortingOrder = 30 + _num * strip.Length + i;
                 rend.material.color = new Color(rend.material.color.r, rend.material.color.g, rend.material.color.b, 0);

@@ -26,7 +26,7 @@ public class ScreenMain : ScreenBase
         byte[] img = File.ReadAllBytes(Application.streamingAssetsPath + "/gfx/logo/game_logo.png");
         Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
         tex.LoadImage(img);
-        tex.name = Path.GetFileNameWithoutExtension("logo");
+        tex.name = "logo";
         SpriteRenderer logo = GameObject.Find("game_logo").GetComponent<SpriteRenderer>();
         if ((tex != null) && (logo != null))
         {
