@@ -84,7 +84,7 @@ public class Cell : MonoBehaviour
             TweenScaleDown();
 
             if (_is_left) return 1; // delete cell form array
-            // [1.3.2] mist on equal color
+            // mistake on equal color
             LevelMosaics.AddMistake();
             return -1;
             

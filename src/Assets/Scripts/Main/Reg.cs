@@ -76,7 +76,7 @@ public class Reg : MonoBehaviour
     public static bool  Fullscreen = true;   // fullscreen mode
     public static bool  SystemCursor = false;// system cursor
     public static bool  ExpertMode = false;  // No extra colors
-    public static Vector2 Coins = Vector2.zero; // purchased (straightened)
+    public static Vector2 Coins = Vector2.zero; // x: the bank, y: the bank last shown
     public static int[] LevelStars = new int[LevelsTotal]; // current stars on level
     public static int[] LevelHints = new int[LevelsTotal]; // completed hint levels
     public static int[] LevelMists = new int[LevelsTotal]; // completed mistake levels
@@ -113,10 +113,10 @@ public class Reg : MonoBehaviour
     public static WIngame WIngameCached; // save objects forever
     public static WUpgradePopup WindowUpgradeCached;
     public static Sprite[] DecorSpritesCached;   // all decors
-    public static Sprite[] CachedIcons;          // all images of 
-    public static Sprite[] CachedUpgrades;          // all images of 
-    public static Sprite[] CachedBonuses;          // all images of 
-    public static Sprite[] CachedTrophies;         // all images of 
+    public static Sprite[] CachedIcons;          // all images of levels
+    public static Sprite[] CachedUpgrades;          // all images of upgrades
+    public static Sprite[] CachedBonuses;          // all images of bonuses
+    public static Sprite[] CachedTrophies;         // all images of trophies
     public static Sprite CachedBackMap;
 
     public static string IsComixNext(string _scene_name) { // check comix after map
